@@ -1,0 +1,52 @@
+#pragma warning disable 1591
+
+namespace Abfallratgeber.Droid {
+	
+	
+	public partial class Resource {
+		
+		/// <summary>
+		///  Wrapper nested class for XML styleables
+		///  </summary>
+		public partial class Styleable {
+			
+			private Styleable() {
+			}
+		}
+		
+		/// <summary>
+		///  Wrapper nested class for XML resources
+		///  </summary>
+		public partial class Xml {
+			
+			// aapt resource value: 0x7f120000
+			public const int image_share_filepaths = 2131820544;
+			
+			// aapt resource value: 0x7f120001
+			public const int standalone_badge = 2131820545;
+			
+			// aapt resource value: 0x7f120002
+			public const int standalone_badge_gravity_bottom_end = 2131820546;
+			
+			// aapt resource value: 0x7f120003
+			public const int standalone_badge_gravity_bottom_start = 2131820547;
+			
+			// aapt resource value: 0x7f120004
+			public const int standalone_badge_gravity_top_start = 2131820548;
+			
+			// aapt resource value: 0x7f120005
+			public const int standalone_badge_offset = 2131820549;
+			
+			// aapt resource value: 0x7f120006
+			public const int xamarin_essentials_fileprovider_file_paths = 2131820550;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
+			}
+		}
+	}
+}
+#pragma warning restore 1591

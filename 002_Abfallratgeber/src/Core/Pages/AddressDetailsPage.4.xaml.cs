@@ -1,0 +1,11 @@
+using Abfallratgeber.Core.Pages.Base;
+using Abfallratgeber.ViewModels;
+using Xamarin.Forms.Xaml;
+
+namespace Abfallratgeber.Core.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AddressDetailsPage : BasePage<AddressDetailsViewModel>
+    {
+    }
+}
