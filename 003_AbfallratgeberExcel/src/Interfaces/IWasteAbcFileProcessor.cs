@@ -1,0 +1,6 @@
+namespace Abfallratgeber.Excel.Interfaces
+{
+    public interface IWasteAbcFileProcessor : ISourceFileProcessor
+    {
+    }
+}

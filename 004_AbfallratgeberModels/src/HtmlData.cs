@@ -1,0 +1,8 @@
+namespace Abfallratgeber.Models
+{
+    public class HtmlData
+    {
+        public string Name { get; set; }
+        public string Html { get; set; }
+    }
+}

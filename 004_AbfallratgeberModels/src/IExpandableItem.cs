@@ -1,0 +1,7 @@
+namespace Abfallratgeber.Models
+{
+    public interface IExpandableItem
+    {
+        bool Visible { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Abfallratgeber.Models
+{
+    public interface ISelectableItem
+    {
+        bool Selected { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using Abfallratgeber.Models;
+
+namespace Abfallratgeber.Interfaces.Repository
+{
+    public interface ITrashbagPoSRepository : IDbRepository<TrashbagPoS>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Abfallratgeber.Interfaces.Services
+{
+    public interface IGermanyHolidaysProvider
+    {
+        IList<string> GetHolidays();
+    }
+}
