@@ -28,6 +28,11 @@ namespace Abfallratgeber.Services
         /// </summary>
         UserAddress CreateUserAddress(string postalCode, string streetName, string houseNumber);
 
+        /// <summary>
+        /// Refreshes the stored address's areas from the current address codes; null when none fits.
+        /// </summary>
+        Task<UserAddress> UpdateAddressAsync(string existingAddressId);
+
         Task DeleteAddressAsync(UserAddress address);
 
         void DeleteAddressById(string id);
