@@ -16,5 +16,10 @@ namespace Abfallratgeber.Models
         public string Other_Area { get; set; }
         public string Lvp_Area { get; set; }
         public string Bt_Area { get; set; }
+
+        [Ignore]
+        public string AddressLine1 => $"{Street} {HouseNumber}";
+        [Ignore]
+        public string AddressLine2 => PostalCode;
     }
 }

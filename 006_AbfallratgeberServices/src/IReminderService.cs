@@ -21,6 +21,11 @@ namespace Abfallratgeber.Services
         
         Task<IEnumerable<UserReminderDisplayModel>> GetRemindersByUserAddressIdForDisplayAsync(string userAddressId);
 
+        /// <summary>
+        /// The next pickup of each selected waste type, with its reminder if there is one.
+        /// </summary>
+        Task<IEnumerable<CalendarUpcomingDisplay>> GetFirstOfEachWasteTypeForDisplayAsync(string userAddressId, bool needsToHaveReminder);
+
         Task<IEnumerable<UserReminder>> GetUserRemindersByUserAddressIdAsync(string userAddressId);
 
         Task<UserReminder> GetUserReminderByIdAsync(string reminderId);

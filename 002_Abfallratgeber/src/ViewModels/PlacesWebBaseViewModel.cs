@@ -3,6 +3,9 @@ using Abfallratgeber.Models;
 using Abfallratgeber.Services;
 using Autofac;
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -26,6 +29,14 @@ namespace Abfallratgeber.ViewModels
         }
 
         public WebView WebView { get; private set; }
+
+        /// <summary>Shows the synced page and one pin per container, labelled with its address.</summary>
+        protected async void ShowContainers(string htmlPage, Task<IList<DepositContainer>> containers)
+        {
+            _analyticsService.LogEvent(GetType().Name, new Dictionary<string, string> { { GetType().Name, PageTitle } });
+            CreateWebView(htmlPage);
+            SetPlacePins((await containers).Select(item => new MapPin { Label = item.Address, Latitude = item.Latitude, Longitude = item.Longitude }).ToList());
+        }
 
         internal void CreateWebView(string htmlPage)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Abfallratgeber.Interfaces.Repository;
 using Abfallratgeber.Models;
-using Abfallratgeber.Resources;
 using Autofac;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using System;
 using Abfallratgeber.Core.Pages.Base;
-using Abfallratgeber.Resources;
 using Abfallratgeber.Services;
 using Abfallratgeber.ViewModels;
 using Autofac;

@@ -1,6 +1,4 @@
-using Abfallratgeber.Core.Extensions;
 using Abfallratgeber.Core.Pages.Base;
-using Abfallratgeber.Interfaces.Platform;
 using Abfallratgeber.ViewModels;
 using Autofac;
 using Xamarin.Forms;

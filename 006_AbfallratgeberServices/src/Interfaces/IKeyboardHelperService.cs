@@ -1,0 +1,7 @@
+namespace Abfallratgeber.Interfaces.Services
+{
+    public interface IKeyboardHelperService
+    {
+        void HideKeyboard();
+    }
+}

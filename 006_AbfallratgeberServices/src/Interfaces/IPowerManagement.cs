@@ -1,0 +1,8 @@
+namespace Abfallratgeber.Interfaces.Services
+{
+    public interface IPowerManagement
+    {
+        bool IsIgnoringBatteryOptimizations { get; }
+        void OpenIgnoreBatteryOptimizationSettings();
+    }
+}
