@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Abfallratgeber.Interfaces.Services;
 using Abfallratgeber.Models;
-using Abfallratgeber.Repositories;
+using Abfallratgeber.Interfaces.Repository;
 using Abfallratgeber.Services;
 using Autofac;
 using Xunit;
@@ -25,18 +25,18 @@ namespace Abfallratgeber.Tests
             using var app = TestApp.Start();
             await app.Sync.ProcessAsync();
 
-            Assert.NotEmpty(await app.Resolve<WasteAbcRepository>().GetAllAsync());
-            Assert.NotEmpty(await app.Resolve<RecyclingYardRepository>().GetAllAsync());
-            Assert.NotEmpty(await app.Resolve<TrashbagPoSRepository>().GetAllAsync());
-            Assert.NotEmpty(await app.Resolve<ToxicWasteCollectionRepository>().GetAllAsync());
-            Assert.NotEmpty(await app.Resolve<DepositContainerRepository>().GetAllAsync());
-            Assert.NotEmpty(await app.Resolve<AddressCodeRepository>().GetPostalCodesAsync());
-            Assert.NotNull(app.Resolve<HtmlDataRepository>().GetData("impressum.html"));
-            Assert.NotEmpty(await app.Resolve<BinPickupRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IWasteAbcRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IRecyclingYardRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<ITrashbagPoSRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IToxicWasteCollectionRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IDepositContainerRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IAddressCodeRepository>().GetPostalCodesAsync());
+            Assert.NotNull(app.Resolve<IHtmlDataRepository>().GetData("impressum.html"));
+            Assert.NotEmpty(await app.Resolve<IBinPickupRepository>().GetAllAsync());
             Assert.Empty(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "*.xlsx"));
 
             // A second sync downloads nothing: the stored dates are unchanged.
-            var abc = app.Resolve<WasteAbcRepository>();
+            var abc = app.Resolve<IWasteAbcRepository>();
             await abc.DeleteAllAsync();
             await app.Sync.ProcessAsync();
             Assert.Empty(await abc.GetAllAsync());
@@ -72,19 +72,19 @@ namespace Abfallratgeber.Tests
             }, false);
 
             // The stored areas, calendar and alarm items go stale; a newer calendar file brings them back.
-            var addresses = app.Resolve<UserAddressRepository>();
+            var addresses = app.Resolve<IUserAddressRepository>();
             address.Other_Area = address.Lvp_Area = address.Bt_Area = "ALT";
             await addresses.UpdateAsync(address);
-            app.Resolve<UserCalendarRepository>().DeleteByUserAddressId(address.Id);
-            await app.Resolve<AlarmNotificationRepository>().DeleteAllAsync();
+            app.Resolve<IUserCalendarRepository>().DeleteByUserAddressId(address.Id);
+            await app.Resolve<IAlarmNotificationRepository>().DeleteAllAsync();
             await app.Sync.ProcessAsync();
-            Assert.Empty(await app.Resolve<UserCalendarRepository>().GetByUserAddressIdAsync(address.Id));
+            Assert.Empty(await app.Resolve<IUserCalendarRepository>().GetByUserAddressIdAsync(address.Id));
 
             File.SetLastWriteTimeUtc(Path.Combine(_server.Folder, "jahresuebersicht.xlsx"), DateTime.UtcNow.AddMinutes(1));
             await app.Sync.ProcessAsync();
             Assert.Equal("M1", addresses.GetById(address.Id).Other_Area);
-            Assert.NotEmpty(await app.Resolve<UserCalendarRepository>().GetByUserAddressIdAsync(address.Id));
-            Assert.NotEmpty(await app.Resolve<AlarmNotificationRepository>().GetAllByReminderId("r1"));
+            Assert.NotEmpty(await app.Resolve<IUserCalendarRepository>().GetByUserAddressIdAsync(address.Id));
+            Assert.NotEmpty(await app.Resolve<IAlarmNotificationRepository>().GetAllByReminderId("r1"));
         }
 
         [Fact]
@@ -96,12 +96,12 @@ namespace Abfallratgeber.Tests
             {
                 File.Delete(Path.Combine(server.Folder, "abc.xlsx"));
                 await app.Sync.ProcessAsync();
-                Assert.Empty(await app.Resolve<WasteAbcRepository>().GetAllAsync());
-                Assert.NotEmpty(await app.Resolve<RecyclingYardRepository>().GetAllAsync());
+                Assert.Empty(await app.Resolve<IWasteAbcRepository>().GetAllAsync());
+                Assert.NotEmpty(await app.Resolve<IRecyclingYardRepository>().GetAllAsync());
             }
 
             await app.Sync.ProcessAsync();
-            Assert.NotEmpty(await app.Resolve<RecyclingYardRepository>().GetAllAsync());
+            Assert.NotEmpty(await app.Resolve<IRecyclingYardRepository>().GetAllAsync());
             Environment.SetEnvironmentVariable(SyncDataService.RemoteFolderVariable, _server.Url);
         }
     }
