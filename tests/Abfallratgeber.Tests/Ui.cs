@@ -16,6 +16,14 @@ namespace Abfallratgeber.Tests
             Run(() => FormsHost.LoadApplication(app()));
         }
 
+        /// <summary>Starts the app straight on the given page instead of the splash.</summary>
+        public static void Start(Abfallratgeber.Models.NavigationPage page) => Load(() =>
+        {
+            var app = new App();
+            Autofac.ResolutionExtensions.Resolve<Abfallratgeber.Services.INavigationService>(IoC.Container).PushAsRootAsync(page);
+            return app;
+        });
+
         /// <summary>Runs the action on the main loop, with what it posts.</summary>
         public static void Run(Action action)
         {
