@@ -88,14 +88,10 @@ namespace Abfallratgeber.ViewModels
             {
                 _goBack_forWorkaround = true;
 
-                await Browser.OpenAsync(e.Url, new BrowserLaunchOptions
-                {
-                    LaunchMode = BrowserLaunchMode.External,
-                    TitleMode = BrowserTitleMode.Show
-                });
+                // The platform opens it: on Android a view intent, so the system browser (or the
+                // mail or phone app) takes it.
+                Device.OpenUri(new Uri(e.Url));
 
-                // Cancel is set only after the awaited browser call, when the event handler has
-                // already returned to its caller.
                 e.Cancel = true;
             }
         }

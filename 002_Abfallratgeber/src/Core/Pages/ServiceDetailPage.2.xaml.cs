@@ -6,8 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Abfallratgeber.Core.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public class ServiceDetailPage : BasePage<GlossaryDetailPageViewModel>
+    public partial class ServiceDetailPage : BasePage<GlossaryDetailPageViewModel>
     {
         private const string RegularFontIos = "SourceSansPro-Regular";
         private const string RegularFontAndroid = "SourceSansPro-Regular.ttf#Source Sans Pro";
@@ -17,11 +16,6 @@ namespace Abfallratgeber.Core.Pages
         /// </summary>
         private ServiceDetailPage Page;
         private ScrollView ScrollView;
-
-        public ServiceDetailPage()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {

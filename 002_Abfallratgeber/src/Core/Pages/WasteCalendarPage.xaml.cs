@@ -31,7 +31,7 @@ namespace Abfallratgeber.Core.Pages
                 .Where(item => item.PickUpDate.Month == e.Month && item.PickUpDate.Day == e.Day).Select(item => item.WasteTypeDetails).ToList();
             // Days without pickups open no popup. The popup title shows the date as dd.MM.yyyy,
             // e.g. 05.03.2021.
-            if (types.Count > 0)
+            if (types?.Count > 0)
                 await Navigation.PushPopupAsync(new WasteTypesPopupPage(e.ToString("dd.MM.yyyy"), types));
         }
     }
