@@ -121,11 +121,24 @@ namespace Abfallratgeber.Tests
                 return (WebViewPageViewModel)Ui.Current.BindingContext;
             }
 
+            WebNavigatingEventArgs Follow(WebViewPageViewModel page, string url)
+            {
+                var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, page.WebView.Source, url);
+                Ui.Run(() => ((IWebViewController)page.WebView).SendNavigating(link));
+                return link;
+            }
+
             var imprint = Open(NavigationPage.Imprint);
             Assert.Equal(("Impressum", "<p>Impressum</p>"), (imprint.PageTitle, ((HtmlWebViewSource)imprint.WebView.Source).Html));
+            Assert.True(Follow(imprint, "mailto:info@waste-guide.example").Cancel);
+            Assert.Equal("mailto:info@waste-guide.example", Xamarin.Forms.Platform.Android.FormsHost.OpenedUris.Last().ToString());
             var contact = Open(NavigationPage.Contact);
             Assert.Equal(("Kontakt", "ansprechpartner.html"), (contact.PageTitle, ((UrlWebViewSource)contact.WebView.Source).Url));
-            Assert.Equal("https://waste-guide.example/files/app-hilfe.html", ((UrlWebViewSource)Open(NavigationPage.Help).WebView.Source).Url);
+            var help = Open(NavigationPage.Help);
+            Assert.Equal("https://waste-guide.example/files/app-hilfe.html", ((UrlWebViewSource)help.WebView.Source).Url);
+            // The help page's own load stays inside; a link after it leaves.
+            Assert.False(Follow(help, "https://waste-guide.example/files/app-hilfe.html").Cancel);
+            Assert.True(Follow(help, "https://waste-guide.example/").Cancel);
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Abfallratgeber.Core.Pages;
 using Abfallratgeber.Services;
 using Autofac;
 using Xamarin.Forms;
@@ -13,7 +12,7 @@ namespace Abfallratgeber.Tests
         /// <summary>Shows the main page (the splash and its sync left out) and pushes the page through the app's navigation.</summary>
         public static T Open<T>(Models.NavigationPage page) where T : Page
         {
-            Ui.Load(() => new App { MainPage = new MainMenuPage() });
+            Ui.Start(Models.NavigationPage.MainPage);
             var start = Ui.Current;
             Ui.Run(() => IoC.Container.Resolve<INavigationService>().PushAsync(page));
             Ui.Until(() => Ui.Current != start && Ui.Current is T);

@@ -90,16 +90,8 @@ namespace Abfallratgeber.ViewModels
 
                 _goBack_forWorkaround = true;
 
-                // SystemPreferred may open an in-app browser tab; the places pages force an
-                // external browser.
-                await Browser.OpenAsync(e.Url, new BrowserLaunchOptions
-                {
-                    LaunchMode = BrowserLaunchMode.SystemPreferred,
-                    TitleMode = BrowserTitleMode.Show
-                });
+                Device.OpenUri(new Uri(e.Url));
 
-                // Cancel is set after the awaited browser call, when the event handler has already
-                // returned to its caller.
                 e.Cancel = true;
             }
         }
