@@ -48,6 +48,8 @@ namespace Android.App
         public static HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
 
         public static bool OnMainThread => Thread.CurrentThread.ManagedThreadId == _mainThread;
+        /// <summary>The main loop as a SynchronizationContext: what it is given runs on the loop.</summary>
+        public static SynchronizationContext SynchronizationContext => Loop;
 
         /// <summary>Sets the resources folder and the app's assemblies (for its activities, receivers and services).</summary>
         public static void Boot(string resourcesPath, params Assembly[] appAssemblies)

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's Forms.Init: the platform-neutral part that lets the
 // real Xamarin.Forms run headless on net10.0 (platform services, device info, system resources).
-// The Android overload Forms.Init(Context, Bundle) belongs beside it and only calls InitCore.
+// The Android overload Forms.Init(Context, Bundle) is in Platform.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +21,7 @@ namespace Xamarin.Forms
         public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
     }
 
-    public static class Forms
+    public static partial class Forms
     {
         public static bool IsInitialized { get; private set; }
 

@@ -20,15 +20,15 @@ namespace Abfallratgeber.Droid.Services
         {
             // Passes a one-entry dictionary rather than null, because the main overload logs
             // nothing for null.
-            LogEvent(eventId, new Dictionary<object, object> { { "", "" } });
+            LogEvent(eventId, new Dictionary<string, string> { { "", "" } });
         }
 
         public void LogEvent(string eventId, string paramName, string value)
         {
-            LogEvent(eventId, new Dictionary<object, object> { { paramName, value } });
+            LogEvent(eventId, new Dictionary<string, string> { { paramName, value } });
         }
 
-        public void LogEvent(string eventId, Dictionary<object, object> parameters)
+        public void LogEvent(string eventId, Dictionary<string, string> parameters)
         {
             FirebaseAnalytics firebaseAnalytics = FirebaseAnalytics.GetInstance(_context);
 
@@ -42,7 +42,7 @@ namespace Abfallratgeber.Droid.Services
 
             // Every entry writes the same two keys, so only the last pair stays; {a:1, b:2} logs
             // ItemId "b" and ItemName "2". A null key or value throws.
-            foreach (KeyValuePair<object, object> entry in parameters)
+            foreach (KeyValuePair<string, string> entry in parameters)
             {
                 bundle.PutString(FirebaseAnalytics.Param.ItemId, entry.Key.ToString());
                 bundle.PutString(FirebaseAnalytics.Param.ItemName, entry.Value.ToString());
