@@ -23,8 +23,7 @@ namespace Abfallratgeber.Services
         Task<IList<UserAddress>> GetUserAddressesAsync();
 
         /// <summary>
-        /// Builds the address from its three parts; returns synchronously, without awaiting any
-        /// storage.
+        /// Builds the address from its three parts and stores it before returning.
         /// </summary>
         UserAddress CreateUserAddress(string postalCode, string streetName, string houseNumber);
 

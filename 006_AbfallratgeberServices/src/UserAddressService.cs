@@ -82,7 +82,7 @@ namespace Abfallratgeber.Services
             newAdress.Lvp_Area = pickupCodes.Lvp_Area;
             newAdress.Bt_Area = pickupCodes.Bt_Area;
 
-            UserAddressRepository.AddAsync(newAdress);
+            UserAddressRepository.AddRange(new List<UserAddress> { newAdress });
 
             return newAdress;
         }

@@ -23,6 +23,6 @@ namespace Abfallratgeber.Services
         }
 
         public Task<GeoAddress> GetAddressAsync(double latitude, double longitude)
-            => IoC.Container.Resolve<IGeocoder>().GetAddressAsync(latitude, longitude);
+            => Abfallratgeber.IoC.Container.Resolve<IGeocoder>().GetAddressAsync(latitude, longitude);
     }
 }

@@ -49,6 +49,7 @@ namespace Abfallratgeber.Services
                 case NavigationPage.Overview: return new OverviewPage();
                 case NavigationPage.WasteCalendar: return new WasteCalendarPage();
                 case NavigationPage.Service: return new GlossaryListPage();
+                case NavigationPage.AddressDetails: return new AddressDetailsPage();
                 case NavigationPage.AddReminder: return new AddReminderPage();
                 case NavigationPage.Settings: return new SettingsPage();
                 case NavigationPage.GlassContainers: return new GlassContainersPage();
