@@ -50,6 +50,7 @@ namespace Abfallratgeber.Services
                 case NavigationPage.WasteCalendar: return new WasteCalendarPage();
                 case NavigationPage.Service: return new GlossaryListPage();
                 case NavigationPage.ServiceDetails: return new ServiceDetailPage();
+                case NavigationPage.AddressDetails: return new AddressDetailsPage();
                 case NavigationPage.AddReminder: return new AddReminderPage();
                 case NavigationPage.Settings: return new SettingsPage();
                 case NavigationPage.GlassContainers: return new GlassContainersPage();
