@@ -1,15 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Abfallratgeber.Core.Pages;
 using Abfallratgeber.Droid;
+using Abfallratgeber.Droid.Services;
 using Abfallratgeber.Interfaces.Services;
 using Abfallratgeber.Models;
 using Abfallratgeber.Repositories;
 using Abfallratgeber.Services;
 using Abfallratgeber.ViewModels;
 using Android.App;
+using Android.Content;
 using Android.Locations;
 using Android.Views.InputMethods;
 using Autofac;
@@ -26,17 +29,45 @@ namespace Abfallratgeber.Tests
     /// <summary>The Android head on the stand-in device, started as the device program starts it.</summary>
     public class DroidTests : IClassFixture<DataServerFixture>
     {
-        private static MainActivity Start(Action<AlarmNotificationRepository> seed = null)
+        private static void Boot()
         {
             TestHome.Use();
-            seed?.Invoke(new AlarmNotificationRepository());
             StandIn.Reset();
             StandIn.ShowLog = false;
             StandIn.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), typeof(MainActivity).Assembly);
+        }
+
+        private static MainActivity Start(Action<AlarmNotificationRepository> seed = null)
+        {
+            Boot();
+            seed?.Invoke(new AlarmNotificationRepository());
             StandIn.Launch();
             Assert.True(Ui.Until(() => Ui.Current is OverviewPage, 30));
             return Assert.IsType<MainActivity>(StandIn.CurrentActivity);
         }
+
+        /// <summary>TestApp's helpers over the started app's own container (its real alarm service).</summary>
+        private static TestApp Helpers()
+        {
+            var started = IoC.Container;
+            var app = new TestApp();
+            IoC.Container = started;
+            return app;
+        }
+
+        /// <summary>An address with R2 pickups in 2 and 9 days and a reminder a day before at 18:00, its alarms armed.</summary>
+        private static async Task<(TestApp, UserAddress, UserReminder, AlarmNotificationItem[])> ReminderAsync(bool skipAlarms = false)
+        {
+            var app = Helpers();
+            var address = await app.AddressWithPickupsAsync(("R2", 2), ("R2", 9));
+            var reminder = await app.AddReminderAsync(address, "R2", 1, 18, skipAlarms);
+            AlarmNotificationItem[] items = null;
+            Assert.True(Ui.Until(() => (items = app.AlarmItems.GetAllActive().Result.ToArray()).Length == 2 || skipAlarms));
+            return (app, address, reminder, items);
+        }
+
+        private static AlarmManager.Alarm AlarmOf(AlarmNotificationItem item)
+            => AlarmManager.Alarms.SingleOrDefault(a => a.Operation.RequestCode == 72539205 + item.ID && (a.Trigger - item.NotificationDate).Duration() < TimeSpan.FromSeconds(1));
 
         private static T Open<T>(NavigationPage page) where T : Page
         {
@@ -145,6 +176,88 @@ namespace Abfallratgeber.Tests
             var logged = Assert.Single(FirebaseAnalytics.Events, e => e.Name == "RecyclingYardsViewModel");
             Assert.Equal("RecyclingYardsViewModel", logged.Parameters[FirebaseAnalytics.Param.ItemId]);
             Assert.Equal("Recyclinghöfe", logged.Parameters[FirebaseAnalytics.Param.ItemName]);
+        }
+
+        [Fact]
+        public async Task AReminderArmsItsAlarmsAndADueOnePostsTheNotificationWithSnoozeAndPrunesOldItems()
+        {
+            Start();
+            var (app, _, _, items) = await ReminderAsync();
+            Assert.All(items, item => Assert.NotNull(AlarmOf(item)));
+            await app.AlarmItems.AddAsync(new AlarmNotificationItem { Message = "old", NotificationDate = DateTime.Now.AddDays(-1), Status = AlarmNotificationStatus.Active });
+
+            var first = items.OrderBy(i => i.NotificationDate).First();
+            AlarmOf(first).Operation.Send();
+            Assert.True(Ui.Until(() => NotificationManager.Active.ContainsKey(first.UniqueId) && app.AlarmItems.GetAllAsync().Result.Count == 2));
+            var shown = NotificationManager.Active[first.UniqueId];
+            Assert.Equal(("Abfuhr steht an", first.Message), (shown.Title, shown.Text));
+            Assert.Equal("In einer Stunde erinnern", Assert.Single(shown.Actions).Title);
+        }
+
+        [Fact]
+        public void SnoozeReArmsTheMessageAnHourLaterAndRemovesTheNotificationButNotWithoutItsId()
+        {
+            Boot();
+            StandIn.SendBroadcast(new Intent(StandIn.App, typeof(AlarmBroadcastReceiver)).PutExtra("notification_id", 72539210).PutExtra("message", "Restmüll"));
+            Assert.True(Ui.Until(() => NotificationManager.Active.ContainsKey(72539210)));
+
+            StandIn.SendBroadcast(new Intent(StandIn.App, typeof(SnoozeBroadcastReceiver)).SetAction("snooze_action"));
+            Ui.Until(() => false, 0);
+            Assert.True(NotificationManager.Active.ContainsKey(72539210));
+            Assert.Empty(AlarmManager.Alarms);
+
+            NotificationManager.Active[72539210].Actions[0].Intent.Send();
+            Assert.True(Ui.Until(() => !NotificationManager.Active.ContainsKey(72539210)));
+            var snooze = Assert.Single(AlarmManager.Alarms);
+            Assert.Equal("Restmüll", snooze.Operation.Intent.GetStringExtra("message"));
+            Assert.InRange(snooze.Trigger, DateTime.Now.AddMinutes(59), DateTime.Now.AddMinutes(61));
+        }
+
+        [Fact]
+        public async Task TheMidnightAlarmArmsPendingAlarmsInsteadOfPosting()
+        {
+            Start();
+            var (app, _, reminder, _) = await ReminderAsync(skipAlarms: true);
+            await ((ReminderService)app.Reminders).CreateAlarmNotificationsForReminderAsync(reminder);
+            var midnight = AlarmManager.Alarms.Single(a => a.Operation.RequestCode == 233000);
+            Assert.Equal(DateTime.Today.AddDays(1).AddMinutes(20), midnight.Trigger, TimeSpan.FromSeconds(1));
+
+            midnight.Operation.Send();
+            AlarmNotificationItem[] items = null;
+            Assert.True(Ui.Until(() => (items = app.AlarmItems.GetAllActive().Result.ToArray()).Length == 2));
+            Assert.All(items, item => Assert.NotNull(AlarmOf(item)));
+            Assert.Empty(NotificationManager.Posted);
+        }
+
+        [Fact]
+        public async Task BootReArmsActiveAlarmsAndEditingOrDeletingTheReminderCancelsThoseItNoLongerNeeds()
+        {
+            Start();
+            var (app, address, reminder, items) = await ReminderAsync();
+            StandIn.Reset();
+            StandIn.SendBroadcast(new Intent(Intent.ActionBootCompleted));
+            Assert.True(Ui.Until(() => items.All(i => AlarmOf(i) != null)));
+
+            reminder.ReminderHour = 7;
+            await app.Reminders.UpdateReminderAsync(reminder);
+            Assert.True(Ui.Until(() => AlarmManager.Alarms.Count(a => a.Trigger.Hour == 7) == 2));
+            Assert.All(items, item => Assert.Null(AlarmOf(item)));
+
+            await app.Reminders.DeleteReminderForUserAddressIdAndUserWasteTypeAsync(address.Id, reminder.UserWasteTypeId);
+            await IoC.Container.Resolve<IAlarmNotificationService>().ProcessPendings();
+            Assert.Empty(AlarmManager.Alarms.Where(a => a.Operation.RequestCode != 233000));
+        }
+
+        [Fact]
+        public void APushMessagePostsItsBodyUnderTheAppNameElseItsFirstDataValue()
+        {
+            Boot();
+            FirebaseMessaging.Deliver(new RemoteMessage(new Dictionary<string, string> { { "key", "data" } }, "Heute Sperrmüll"));
+            FirebaseMessaging.Deliver(new RemoteMessage(new Dictionary<string, string> { { "key", "data" } }));
+            Assert.True(Ui.Until(() => NotificationManager.Posted.Count == 2));
+
+            Assert.Equal(("Abfallratgeber", "Heute Sperrmüll"), (NotificationManager.Active[22011].Title, NotificationManager.Active[22011].Text));
+            Assert.Equal("data", NotificationManager.Active[22022].Text);
         }
     }
 }
