@@ -3,6 +3,7 @@
 // actions, due alarms). What the device shows is printed: pages, notifications, toasts, dialogs. Standard input takes
 // "back" (the back key) and "quit"; "--log" also prints the app's log.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -20,6 +21,8 @@ namespace Device
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
 
+            // A German phone.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             StandIn.ShowLog = Array.IndexOf(args, "--log") >= 0;
             StandIn.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), Assembly.Load("Abfallratgeber.Droid"));
             StandIn.Print("[device] home " + home + "; type back or quit");

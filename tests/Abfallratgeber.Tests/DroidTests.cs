@@ -1,11 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Abfallratgeber.Core.Pages;
 using Abfallratgeber.Droid;
 using Abfallratgeber.Droid.Services;
+using Abfallratgeber.Managers;
+using Abfallratgeber.UIComponents.Calendar;
+using Android.Gms.Maps;
+using Canvas = Android.Graphics.Canvas;
+using Android.Widget;
+using de.galmenex.droid.extensions;
+using NativeFeatures.Droid.Renderer;
+using Rg.Plugins.Popup.Services;
 using Abfallratgeber.Interfaces.Services;
 using Abfallratgeber.Models;
 using Abfallratgeber.Repositories;
@@ -240,7 +249,7 @@ namespace Abfallratgeber.Tests
 
             reminder.ReminderHour = 7;
             await app.Reminders.UpdateReminderAsync(reminder);
-            Assert.True(Ui.Until(() => AlarmManager.Alarms.Count(a => a.Trigger.Hour == 7) == 2));
+            Assert.True(Ui.Until(() => AlarmManager.Alarms.Count(a => a.Trigger.Hour == 7) == 2 && app.AlarmItems.GetAllActive().Result.Count() == 2));
             Assert.All(items, item => Assert.Null(AlarmOf(item)));
 
             await app.Reminders.DeleteReminderForUserAddressIdAndUserWasteTypeAsync(address.Id, reminder.UserWasteTypeId);
@@ -258,6 +267,82 @@ namespace Abfallratgeber.Tests
 
             Assert.Equal(("Abfallratgeber", "Heute Sperrmüll"), (NotificationManager.Active[22011].Title, NotificationManager.Active[22011].Text));
             Assert.Equal("data", NotificationManager.Active[22022].Text);
+        }
+
+        [Fact]
+        public async Task CalendarSheetsHaveSixWeekRowsPickupDaysDrawnByTheirWasteTypesAndATapOpensTheDaysPopup()
+        {
+            Start();
+            var (app, address, _, _) = await ReminderAsync(skipAlarms: true);
+            await app.SelectAsync(address.Id, "R2", "B");
+            await app.Pickups.AddRangeAsync(new List<BinPickup> { new BinPickup { Date = DateTime.Today.AddDays(2), AreaCode = "A1", WasteType = app.Template("B").Type, BinSize = app.Template("B").BinSize, DayCode = app.Template("B").DayCode } });
+            await app.Calendar.CreateCalendarByUserAddressAsync(address);
+            IoC.Container.Resolve<IAppStateManager>().SelectedAddress = address;
+            var page = Open<WasteCalendarPage>(NavigationPage.WasteCalendar);
+            var day = DateTime.Today.AddDays(2);
+            CalendarView view = null;
+            Assert.True(Ui.Until(() => (view = page.Descendants().OfType<CalendarView>().FirstOrDefault(v => v.FirstOfMonth.Month == day.Month)) != null));
+
+            var grid = Sheet(view).FindViewById<LinearLayout>(NativeFeatures.Droid.Resource.Id.calendar_grid);
+            Assert.Equal(1 + 6, grid.ChildCount);
+            var cell = Cells(grid).Single(c => c.Tag.ToNetObject<DayDescriptor>().DateTime == day);
+            var canvas = new Canvas(90, 90);
+            Assert.IsType<DiagonalDrawable>(cell.Background).Draw(canvas);
+            Assert.Equal(app.Template("R2").BackgroundColor.ToAndroid(), canvas.Ops[1].Color);
+            Assert.Equal("path", canvas.Ops.Last().Kind);
+
+            Ui.Run(() => cell.PerformClick());
+            Assert.True(Ui.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is WasteTypesPopupPage));
+
+            var february = Enumerable.Range(2026, 28).Select(y => new DateTime(y, 2, 1)).First(d => d.DayOfWeek == CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek && !DateTime.IsLeapYear(d.Year));
+            Ui.Run(() =>
+            {
+                view.FirstOfMonth = february;
+                view.LastOfMonth = february.AddMonths(1).AddSeconds(-1);
+                view.PickupDays = new List<CalendarHighlightingModel>();
+            });
+            grid = Sheet(view).FindViewById<LinearLayout>(NativeFeatures.Droid.Resource.Id.calendar_grid);
+            Assert.Equal(1 + 6, grid.ChildCount);
+            Assert.Equal("01", Cells(grid).First(c => c.Text != "").Text);
+            Assert.All(Cells(grid), c => Assert.Null(c.Tag.ToNetObject<DayDescriptor>().WasteTypes));
+        }
+
+        private static CalendarSheetView Sheet(CalendarView view)
+            => ((CalendarViewRenderer)Platform.GetRenderer(view)).Control.FindViewById<CalendarSheetView>(NativeFeatures.Droid.Resource.Id.sheet_view);
+
+        private static IEnumerable<CalendarCellView> Cells(LinearLayout grid)
+            => Enumerable.Range(1, grid.ChildCount - 1).Select(grid.GetChildAt).Cast<LinearLayout>().SelectMany(row => Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt)).Cast<CalendarCellView>();
+
+        [Fact]
+        public void TheMapsInfoWindowOpenAndCloseReachCustomMapWithTheMarkersLabelAndPosition()
+        {
+            Start();
+            var model = (RecyclingYardsViewModel)Open<RecyclingYardsPage>(NavigationPage.RecyclingYards).BindingContext;
+            var native = ((Xamarin.Forms.Platform.Android.ViewRenderer<Xamarin.Forms.Maps.Map, MapView>)Platform.GetRenderer(model.LocationMap)).Control.Map;
+            Assert.True(Ui.Until(() => native.Markers.Count == 2));
+            var events = new List<string>();
+            model.LocationMap.InfoWindowOpen += (s, e) => events.Add($"open {e.Label} {e.Latitude} {e.Longitude}");
+            model.LocationMap.InfoWindowClose += (s, e) => events.Add($"close {e.Label}");
+
+            var marker = native.Markers.Single(m => m.Title == "Recyclinghof Süd");
+            native.ClickInfoWindow(marker);
+            native.CloseInfoWindow(marker);
+            Assert.Equal(new[] { $"open Recyclinghof Süd {marker.Position.Latitude} {marker.Position.Longitude}", "close Recyclinghof Süd" }, events);
+        }
+
+        [Fact]
+        public void TheToolbarShowsTheAppsMenuIconAtTheRootAndItsBackArrowOnAPushedPage()
+        {
+            var activity = Start();
+            var toolbar = activity.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Droid.Resource.Id.toolbar);
+            Assert.Equal("outline_menu_black_24", toolbar.NavigationIcon.ToString());
+
+            Open<SettingsPage>(NavigationPage.Settings);
+            Assert.Equal("outline_arrow_back_black_24", toolbar.NavigationIcon.ToString());
+
+            StandIn.PressBack();
+            Assert.True(Ui.Until(() => Ui.Current is OverviewPage));
+            Assert.Equal("outline_menu_black_24", toolbar.NavigationIcon.ToString());
         }
     }
 }

@@ -11,6 +11,8 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using R = Abfallratgeber.Droid.Resource;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.FlyoutPage), typeof(Abfallratgeber.Droid.UIComponents.MenuNavigationPageRenderer))]
+
 namespace Abfallratgeber.Droid.UIComponents
 {
     /// <summary>

@@ -5,6 +5,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using static Android.Views.View;
 
+[assembly: ExportRenderer(typeof(Abfallratgeber.UIComponents.Navigation.CustomNavigationPage), typeof(Abfallratgeber.Droid.UIComponents.NavigationPageRendererDroid))]
+
 namespace Abfallratgeber.Droid.UIComponents
 {
     public class NavigationPageRendererDroid : NavigationPageRenderer

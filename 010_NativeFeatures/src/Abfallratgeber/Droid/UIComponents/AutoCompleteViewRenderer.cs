@@ -13,6 +13,8 @@ using de.galmenex.services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(AutoCompleteView), typeof(Abfallratgeber.Droid.UIComponents.AutoCompleteViewRenderer))]
+
 namespace Abfallratgeber.Droid.UIComponents
 {
 	/// <summary>

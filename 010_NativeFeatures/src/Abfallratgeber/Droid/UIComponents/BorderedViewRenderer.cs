@@ -7,6 +7,8 @@ using Abfallratgeber.Models.Enum;
 using Abfallratgeber.UIComponents;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BorderedView), typeof(Abfallratgeber.Droid.UIComponents.BorderedViewRenderer))]
+
 namespace Abfallratgeber.Droid.UIComponents
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Abfallratgeber.UIComponents.Calendar;
 using Android.Content;
 using Android.Util;
@@ -16,8 +17,6 @@ namespace NativeFeatures.Droid.Renderer
 	public class CalendarSheetView : LinearLayout, View.IOnClickListener
 	{
 		#region Fields
-
-		private static readonly string[] WeekdayNames = { "Mo", "Di", "Mi", "Do", "Fr", "Sa", "So" };
 
 		private TextView _title;
 		private LinearLayout _grid;
@@ -64,10 +63,12 @@ namespace NativeFeatures.Droid.Renderer
 
 			_grid.RemoveAllViews();
 
+			// The weekday names start on the culture's first day, as the rows do.
+			var format = CultureInfo.CurrentCulture.DateTimeFormat;
 			var header = new LinearLayout(Context);
-			foreach (var name in WeekdayNames)
+			for (var dayOfWeek = 0; dayOfWeek < 7; dayOfWeek++)
 			{
-				header.AddView(new TextView(Context) { Text = name });
+				header.AddView(new TextView(Context) { Text = format.ShortestDayNames[((int)format.FirstDayOfWeek + dayOfWeek) % 7] });
 			}
 			_grid.AddView(header);
 

@@ -156,7 +156,7 @@ namespace NativeFeatures.Droid.Renderer
 			}
 
 			// add an empty row to keep the calendars in the same height
-			if (weeksOfMonthDayDescriptorList.Count < 6)
+			while (weeksOfMonthDayDescriptorList.Count < 6)
 			{
 				var weekOfMonthDayDescriptorList = new List<DayDescriptor>();
 				weeksOfMonthDayDescriptorList.Add(weekOfMonthDayDescriptorList);
