@@ -138,7 +138,22 @@ namespace Xamarin.Forms.Platform.Android
                 if (ve.IsPlatformEnabled) continue;
                 ve.IsPlatformEnabled = true;
                 ElementAttached?.Invoke(ve);
+                if (ve is ListView list) AttachRows(list);
             }
+        }
+
+        // A list shows its rows: each templated cell's view is attached, also those of rows added later.
+        static void AttachRows(ListView list)
+        {
+            void AttachCells()
+            {
+                var items = list.TemplatedItems;
+                var cells = list.IsGroupingEnabled ? Enumerable.Range(0, items.Count).SelectMany(i => ((ITemplatedItemsList<Cell>)items).GetGroup(i).Cast<Cell>()) : items.Cast<Cell>();
+                foreach (var cell in cells.OfType<ViewCell>().Where(c => c.View != null))
+                    Attach(cell.View);
+            }
+            list.TemplatedItems.CollectionChanged += (s, e) => AttachCells();
+            AttachCells();
         }
     }
 

@@ -8,7 +8,10 @@ using Abfallratgeber.Core.Pages;
 using Abfallratgeber.Droid;
 using Abfallratgeber.Droid.Services;
 using Abfallratgeber.Managers;
+using Abfallratgeber.Models.Enum;
+using Abfallratgeber.UIComponents;
 using Abfallratgeber.UIComponents.Calendar;
+using Android.Graphics.Drawables;
 using Android.Gms.Maps;
 using Canvas = Android.Graphics.Canvas;
 using Android.Widget;
@@ -312,6 +315,28 @@ namespace Abfallratgeber.Tests
 
         private static IEnumerable<CalendarCellView> Cells(LinearLayout grid)
             => Enumerable.Range(1, grid.ChildCount - 1).Select(grid.GetChildAt).Cast<LinearLayout>().SelectMany(row => Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt)).Cast<CalendarCellView>();
+
+        [Fact]
+        public async Task BorderedViewsGetThePlainColourTheSolidFrameOrTheDashedFrameOfTheirBorderType()
+        {
+            Start();
+            await Helpers().AddressWithPickupsAsync(("R2", 1), ("R-6", 2), ("R-1", 3));
+            Open<SettingsPage>(NavigationPage.Settings);
+            StandIn.PressBack();
+            List<BorderedView> views = null;
+            Assert.True(Ui.Until(() => (views = Ui.Current.Descendants().OfType<ListView>().SelectMany(l => l.TemplatedItems.OfType<ViewCell>())
+                .SelectMany(c => c.View.Descendants()).OfType<BorderedView>().ToList()).Select(v => v.BorderType).Distinct().Count() == 3));
+
+            foreach (var view in views)
+            {
+                var background = ((Android.Views.View)Platform.GetRenderer(view)).Background;
+                if (view.BorderType == BorderTypeEnum.Mask)
+                    Assert.Equal(view.BackgroundColor.ToAndroid(), Assert.IsType<ColorDrawable>(background).Color);
+                else
+                    Assert.Equal((view.BorderColor.ToAndroid(), 8, view.BorderType == BorderTypeEnum.SimpleRounded ? 20f : 0f),
+                        (Assert.IsType<GradientDrawable>(background).StrokeColor, ((GradientDrawable)background).StrokeWidth, ((GradientDrawable)background).DashWidth));
+            }
+        }
 
         [Fact]
         public void TheMapsInfoWindowOpenAndCloseReachCustomMapWithTheMarkersLabelAndPosition()
