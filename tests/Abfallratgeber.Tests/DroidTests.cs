@@ -27,6 +27,7 @@ using Android.App;
 using Android.Content;
 using Android.Locations;
 using Android.Views.InputMethods;
+using de.galmenex.services;
 using Autofac;
 using Firebase.Analytics;
 using Firebase.Messaging;
@@ -336,6 +337,28 @@ namespace Abfallratgeber.Tests
                     Assert.Equal((view.BorderColor.ToAndroid(), 8, view.BorderType == BorderTypeEnum.SimpleRounded ? 20f : 0f),
                         (Assert.IsType<GradientDrawable>(background).StrokeColor, ((GradientDrawable)background).StrokeWidth, ((GradientDrawable)background).DashWidth));
             }
+        }
+
+        [Fact]
+        public void AutoCompleteSuggestsByPrefixThenByPhoneticCodeAndTheReturnKeyUnfocusesAndCompletes()
+        {
+            Start();
+            var entry = new AutoCompleteView { Suggestions = new[] { "Bahnhofstraße", "Meyerweg", "Mainzer Straße" }.Select(n => new AutocompleteDataModel { DisplayName = n, Phonetic = Phonetic.ToPhoneticCode(n) }).ToList() };
+            var completed = 0;
+            entry.Completed += (s, e) => completed++;
+            Ui.Run(() => ((FlyoutPage)Xamarin.Forms.Application.Current.MainPage).Detail.Navigation.PushAsync(new ContentPage { Content = entry }));
+            var native = (AutoCompleteTextView)((Xamarin.Forms.Platform.Android.ViewRenderer)Platform.GetRenderer(entry)).Control;
+
+            Ui.Run(() => native.Text = "Mai");
+            Assert.Equal(new[] { "Mainzer Straße", "Meyerweg" }, native.DropDownItems);
+            Ui.Run(() => native.PerformItemClick(1));
+            Assert.Equal("Meyerweg", entry.Text);
+            Ui.Run(() => entry.Text = "Bahnhofstraße");
+            Assert.Equal("Bahnhofstraße", native.Text);
+
+            Ui.Run(() => entry.Focus());
+            Ui.Run(() => native.OnEditorAction(native.ImeOptions));
+            Assert.Equal((ImeAction.Done, false, 1), (native.ImeOptions, entry.IsFocused, completed));
         }
 
         [Fact]
