@@ -72,6 +72,13 @@ namespace Abfallratgeber.Tests
             Ui.Start(NavigationPage.MainPage);
             var page = (OverviewPage)Ui.Current;
             var overview = (OverviewPageViewModel)page.BindingContext;
+            // The overview reloads each time it shows again; acting before that ends would race it.
+            void GoBackAndWaitForReload()
+            {
+                var shown = overview.Reminders;
+                Ui.Run(() => app.Resolve<INavigationService>().NavigateBack());
+                Assert.True(Ui.Until(() => Ui.Current is OverviewPage && overview.Reminders != shown));
+            }
             Assert.True(Ui.Until(() => overview.Reminders.Count == 3));
             Assert.Equal(new[] { "heute", "in 2 Tagen", $"am {DateTime.Today.AddDays(6):ddd., dd.MM.}" }, overview.Reminders.Select(r => r.Upcoming));
             Assert.Equal(new[] { true, false, false }, overview.Reminders.Select(r => r.HasReminder));
@@ -79,15 +86,13 @@ namespace Abfallratgeber.Tests
 
             page.Find<ListView>(l => l.ItemsSource == overview.Addresses).Tap(0);
             Assert.True(Ui.Until(() => Ui.Current is WasteCalendarPage));
-            Ui.Run(() => app.Resolve<INavigationService>().NavigateBack());
-            Assert.True(Ui.Until(() => Ui.Current is OverviewPage));
+            GoBackAndWaitForReload();
 
             var reminders = page.Find<ListView>(l => l.ItemsSource == overview.Reminders);
             reminders.Tap(0);
             Assert.True(Ui.Until(() => Ui.Current is AddReminderPage));
             Assert.True(((AddReminderPageViewModel)Ui.Current.BindingContext).CanDelete);
-            Ui.Run(() => app.Resolve<INavigationService>().NavigateBack());
-            Assert.True(Ui.Until(() => Ui.Current is OverviewPage && overview.Reminders.Count == 3));
+            GoBackAndWaitForReload();
 
             // The reminder's edit/delete popup deletes the reminder and its alarm items.
             reminders = page.Find<ListView>(l => l.ItemsSource == overview.Reminders);
