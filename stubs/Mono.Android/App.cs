@@ -118,7 +118,6 @@ namespace Android.App
         public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) => Add(triggerAtMillis, 0, operation);
         public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Add(triggerAtMillis, 0, operation);
         public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Add(triggerAtMillis, intervalMillis, operation);
-        public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Add(triggerAtMillis, intervalMillis, operation);
 
         public void Cancel(PendingIntent operation)
         {

@@ -22,7 +22,6 @@ namespace Android.Content
         public virtual Resources Resources => Resources.Instance;
         public virtual AssetManager Assets => AssetManager.Instance;
         public virtual string PackageName => StandIn.PackageName;
-        public virtual Context ApplicationContext => StandIn.App;
 
         public string GetString(int resId) => Resources.GetString(resId);
         public Drawable GetDrawable(int id) => Resources.GetDrawable(id);
@@ -55,7 +54,6 @@ namespace Android.Content
     {
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
 
         private Bundle _extras;
@@ -78,7 +76,6 @@ namespace Android.Content
         public Bundle Extras => _extras == null ? null : new Bundle(_extras);
 
         public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
         private Intent Put(string name, object value) { (_extras ??= new Bundle()).Map[name] = value; return this; }

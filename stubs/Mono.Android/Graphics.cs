@@ -57,7 +57,6 @@ namespace Android.Graphics
         {
             public static readonly Style Fill = new Style("FILL");
             public static readonly Style Stroke = new Style("STROKE");
-            public static readonly Style FillAndStroke = new Style("FILL_AND_STROKE");
             private readonly string _name;
             private Style(string name) { _name = name; }
             public override string ToString() => _name;

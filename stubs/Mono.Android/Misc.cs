@@ -66,7 +66,6 @@ namespace Android.OS
         public Bundle(Bundle other) { if (other != null) foreach (var kv in other.Map) Map[kv.Key] = kv.Value; }
 
         public void PutString(string key, string value) => Map[key] = value;
-        public void PutInt(string key, int value) => Map[key] = value;
         public string GetString(string key) => Map.TryGetValue(key, out var v) ? v as string : null;
         public int GetInt(string key, int defaultValue = 0) => Map.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public ICollection<string> KeySet() => new List<string>(Map.Keys);
@@ -76,7 +75,6 @@ namespace Android.OS
     public class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => StandIn.OnMainThread ? MainLooper : null;
     }
 
     public class Handler : Java.Lang.Object

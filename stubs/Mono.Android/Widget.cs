@@ -63,7 +63,6 @@ namespace Android.Widget
 
         public void SetTextColor(Color color) => TextColor = color;
         public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
-        public IInputFilter[] GetFilters() => _filters;
         public void SetImeActionLabel(string label, ImeAction actionId) => ImeActionLabel = label;
 
         public virtual void OnEditorAction(ImeAction actionCode) =>

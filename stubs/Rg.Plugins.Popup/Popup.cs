@@ -70,9 +70,6 @@ namespace Rg.Plugins.Popup.Services
         /// <summary>The popups shown, bottom first.</summary>
         public IReadOnlyList<PopupPage> PopupStack => _stack.ToList();
 
-        public event EventHandler<PopupPage> Pushed;
-        public event EventHandler<PopupPage> Popped;
-
         public Task PushAsync(PopupPage page, bool animate = true)
         {
             if (_stack.Contains(page)) return Task.FromException(new InvalidOperationException("The popup is already shown"));
@@ -83,7 +80,6 @@ namespace Rg.Plugins.Popup.Services
             if (main != null && main.Width > 0) page.Layout(main.Bounds);
             Console.WriteLine($"popup shown: {page.GetType().Name}");
             page.SendAppearing();
-            Pushed?.Invoke(this, page);
             return Task.CompletedTask;
         }
 
@@ -101,7 +97,6 @@ namespace Rg.Plugins.Popup.Services
             Console.WriteLine($"popup closed: {page.GetType().Name}");
             page.SendDisappearing();
             page.Parent = null;
-            Popped?.Invoke(this, page);
             return Task.CompletedTask;
         }
     }
@@ -113,7 +108,5 @@ namespace Rg.Plugins.Popup.Extensions
     {
         public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) => PopupNavigation.Instance.PushAsync(page, animate);
         public static Task PopPopupAsync(this INavigation navigation, bool animate = true) => PopupNavigation.Instance.PopAsync(animate);
-        public static Task PopAllPopupAsync(this INavigation navigation, bool animate = true) => PopupNavigation.Instance.PopAllAsync(animate);
-        public static Task RemovePopupPageAsync(this INavigation navigation, PopupPage page, bool animate = true) => PopupNavigation.Instance.RemovePageAsync(page, animate);
     }
 }

@@ -33,7 +33,6 @@ namespace AndroidX.Core.App
             public Builder SetSound(Android.Net.Uri sound) { _n.Sound = sound; return this; }
             public Builder SetStyle(Style style) { _style = style; return this; }
             public Builder SetContentTitle(string title) { _n.Title = title; return this; }
-            public Builder SetContentText(string text) { _n.Text = text; return this; }
             public Builder SetTicker(string tickerText) { _n.Ticker = tickerText; return this; }
             public Builder SetContentIntent(PendingIntent intent) { _n.ContentIntent = intent; return this; }
             public Builder SetChannelId(string channelId) { _n.ChannelId = channelId; return this; }

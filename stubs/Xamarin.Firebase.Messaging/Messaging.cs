@@ -29,7 +29,6 @@ namespace Firebase.Messaging
     public class FirebaseMessagingService : Service
     {
         public virtual void OnMessageReceived(RemoteMessage message) { }
-        public virtual void OnNewToken(string token) { }
     }
 
     public class RemoteMessage : Java.Lang.Object

@@ -9,8 +9,6 @@ namespace Xamarin.Forms.Maps
 
     public readonly record struct Distance(double Meters)
     {
-        public double Kilometers => Meters / 1000;
-
         public static Distance FromMeters(double meters) => new Distance(meters);
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
     }
@@ -29,8 +27,6 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-        public Distance Radius => Distance.FromMeters(Math.Min(LatitudeDegrees,
-            LongitudeDegrees * Math.Cos(Center.Latitude * Math.PI / 180)) * MetersPerDegree / 2);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
@@ -88,11 +84,10 @@ namespace Xamarin.Forms.Maps
 
         /// <summary>The region shown: the one last moved to.</summary>
         public MapSpan VisibleRegion { get; private set; }
-        public MapSpan LastMoveToRegion { get; private set; }
 
         public void MoveToRegion(MapSpan mapSpan)
         {
-            LastMoveToRegion = VisibleRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
+            VisibleRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
             OnPropertyChanged(nameof(VisibleRegion));
         }
     }

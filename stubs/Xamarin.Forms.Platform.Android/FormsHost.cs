@@ -163,12 +163,10 @@ namespace Xamarin.Forms.Platform.Android
         static readonly object Subscriber = new object();
         static bool _subscribed;
 
-        /// <summary>Answers for the next alerts (true = accept); when empty, AnswerAlert or else cancel (false).</summary>
+        /// <summary>Answers for the next alerts (true = accept); when empty, cancel (false).</summary>
         public static Queue<bool> AlertAnswers { get; } = new Queue<bool>();
-        /// <summary>Answers for the next action sheets (a button's text); when empty, AnswerActionSheet or else the first button.</summary>
+        /// <summary>Answers for the next action sheets (a button's text); when empty, the first button.</summary>
         public static Queue<string> ActionSheetAnswers { get; } = new Queue<string>();
-        public static Func<AlertArguments, bool> AnswerAlert { get; set; }
-        public static Func<ActionSheetArguments, string> AnswerActionSheet { get; set; }
         /// <summary>Each dialog as printed, with its answer.</summary>
         public static List<string> Log { get; } = new List<string>();
 
@@ -178,15 +176,14 @@ namespace Xamarin.Forms.Platform.Android
             _subscribed = true;
             MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, args) =>
             {
-                var answer = AlertAnswers.Count > 0 ? AlertAnswers.Dequeue() : AnswerAlert?.Invoke(args) ?? false;
+                var answer = AlertAnswers.Count > 0 ? AlertAnswers.Dequeue() : false;
                 Print($"alert: {args.Title} | {args.Message} [{args.Accept}/{args.Cancel}] -> {(answer ? args.Accept : args.Cancel)}");
                 args.SetResult(answer);
             });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, args) =>
             {
                 var buttons = args.Buttons?.ToList() ?? new List<string>();
-                var answer = ActionSheetAnswers.Count > 0 ? ActionSheetAnswers.Dequeue()
-                    : AnswerActionSheet != null ? AnswerActionSheet(args) : buttons.FirstOrDefault() ?? args.Cancel;
+                var answer = ActionSheetAnswers.Count > 0 ? ActionSheetAnswers.Dequeue() : buttons.FirstOrDefault() ?? args.Cancel;
                 Print($"action sheet: {args.Title} [{string.Join(", ", buttons)}; destruction {args.Destruction}; cancel {args.Cancel}] -> {answer}");
                 args.SetResult(answer);
             });

@@ -40,8 +40,5 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Runs the loop until <paramref name="condition"/> holds (true) or the timeout passes (false).</summary>
         public bool RunUntil(Func<bool> condition, TimeSpan timeout)
             => StandIn.RunUntil(condition, timeout == Timeout.InfiniteTimeSpan ? TimeSpan.FromDays(365) : timeout);
-
-        /// <summary>Runs the loop for the given time (timers fall due meanwhile).</summary>
-        public void RunFor(TimeSpan time) => RunUntil(() => false, time);
     }
 }

@@ -13,7 +13,6 @@ namespace Android.Gms.Tasks
     {
         internal Task(Java.Lang.Object result, Exception exception) { Result = result; Exception = exception; }
 
-        public bool IsComplete => true;
         public bool IsSuccessful => Exception == null;
         public Java.Lang.Object Result { get; }
         public Exception Exception { get; }
@@ -28,6 +27,5 @@ namespace Android.Gms.Tasks
     public static class Tasks
     {
         public static Task ForResult(Java.Lang.Object result) => new Task(result, null);
-        public static Task ForException(Exception exception) => new Task(null, exception);
     }
 }
