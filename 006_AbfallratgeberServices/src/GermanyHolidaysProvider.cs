@@ -14,7 +14,7 @@ namespace Abfallratgeber.Services
         {
             return new List<string>()
             {
-                "Allerheiligen", "Weihnachtsfeiertag", "1. Weihnachtsfeiertag", "2. Weihnachtsfeiertag", "Neujahr", "Hl. Drei Könige", "Karfreitag", "Ostermontag", "Maifeiertag", "Himmelfahrt", "Pfingsmontag", "Fronleichnam", "Tag der deutschen Einheit"
+                "Allerheiligen", "Weihnachtsfeiertag", "1. Weihnachtsfeiertag", "2. Weihnachtsfeiertag", "Neujahr", "Hl. Drei Könige", "Karfreitag", "Ostermontag", "Maifeiertag", "Himmelfahrt", "Pfingstmontag", "Fronleichnam", "Tag der deutschen Einheit"
             };
         }
     }

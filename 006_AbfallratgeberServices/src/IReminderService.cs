@@ -32,7 +32,7 @@ namespace Abfallratgeber.Services
 
         Task<bool> HasReminderForWasteTypeAsync(string userAddressId, string userWasteTypeId);
 
-        void Delete(string reminderId);
+        Task Delete(string reminderId);
 
         Task DeleteAllRemindersForUserAddressAsync(string userAddressId);
 

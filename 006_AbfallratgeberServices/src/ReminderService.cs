@@ -197,8 +197,9 @@ namespace Abfallratgeber.Services
             return reminderItem;
         }
 
-        public void Delete(string reminderId)
+        public async Task Delete(string reminderId)
         {
+            await AlarmNotificationRepository.SetDeletePendingByReminderId(reminderId);
             UserReminderRepository.DeleteByUserReminderId(reminderId);
         }
 

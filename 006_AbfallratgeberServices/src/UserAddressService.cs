@@ -90,6 +90,9 @@ namespace Abfallratgeber.Services
         public async Task<UserAddress> UpdateAddressAsync(string existingAddressId)
         {
             var existingAddress = await UserAddressRepository.FirstOrDefaultAsync(a => a.Id == existingAddressId);
+            // An address that is no longer stored has nothing to update.
+            if (existingAddress == null)
+                return null;
 
             // Only the three area fields are refreshed; postal code, street and house number stay
             // as stored.

@@ -102,6 +102,14 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
+
+        /// <summary>Keeps the broadcast open after OnReceive returns, until Finish; the device never ends its process early.</summary>
+        public PendingResult GoAsync() => new PendingResult();
+
+        public sealed class PendingResult
+        {
+            public void Finish() { }
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -49,12 +49,12 @@ namespace Rg.Plugins.Popup.Pages
         /// <summary>A tap outside the popup's content: true closes the popup.</summary>
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
 
-        /// <summary>What the platform calls on a tap on the background; closes the popup if it asks to and is still shown.</summary>
-        public void SendBackgroundClick()
+        /// <summary>What the platform calls on a tap on the background; removes the popup if it asks to.</summary>
+        public async void SendBackgroundClick()
         {
             BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (OnBackgroundClicked() && PopupNavigation.Instance.PopupStack.Contains(this))
-                PopupNavigation.Instance.RemovePageAsync(this);
+            if (OnBackgroundClicked())
+                await PopupNavigation.Instance.RemovePageAsync(this);
         }
     }
 }

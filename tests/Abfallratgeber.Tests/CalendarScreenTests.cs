@@ -39,7 +39,8 @@ namespace Abfallratgeber.Tests
             Assert.Equal(tomorrow.ToString("dd.MM.yyyy"), popup.FindByName<Label>("Header").Text);
             Assert.Equal(new[] { "R2", "B" }, ((List<WasteType>)popup.FindByName<ListView>("WasteTypesList").ItemsSource).Select(t => t.ShortTitle).OrderByDescending(t => t));
 
-            Ui.Run(() => PopupNavigation.Instance.PopAllAsync());
+            Ui.Run(() => popup.SendBackgroundClick());
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
             Ui.Run(() => sheet.NotifyDateSelected(tomorrow.AddDays(2)));
             Ui.Run(() => sheet.NotifyDateSelected(DateTime.Today.AddMonths(-1)));
             Assert.Empty(PopupNavigation.Instance.PopupStack);

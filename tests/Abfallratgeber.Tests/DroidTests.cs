@@ -46,6 +46,7 @@ namespace Abfallratgeber.Tests
         {
             TestHome.Use();
             StandIn.Reset();
+            PopupNavigation.Instance.PopAllAsync().Wait();
             StandIn.ShowLog = false;
             StandIn.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), typeof(MainActivity).Assembly);
         }
@@ -115,10 +116,17 @@ namespace Abfallratgeber.Tests
         }
 
         [Fact]
-        public void BackPopsAPushedPageAndOnTheOverviewLeavesOnlyWhenPressedTwiceWithinTwoSeconds()
+        public void BackClosesAnOpenPopupAloneThenPopsAPushedPageAndOnTheOverviewLeavesOnlyWhenPressedTwiceWithinTwoSeconds()
         {
             var activity = Start();
             Open<SettingsPage>(NavigationPage.Settings);
+            var popup = new Rg.Plugins.Popup.Pages.PopupPage();
+            Ui.Run(() => PopupNavigation.Instance.PushAsync(popup));
+
+            StandIn.PressBack();
+            Ui.Until(() => false, 0);
+            Assert.DoesNotContain(popup, PopupNavigation.Instance.PopupStack);
+            Assert.IsType<SettingsPage>(Ui.Current);
 
             StandIn.PressBack();
             Assert.True(Ui.Until(() => Ui.Current is OverviewPage));

@@ -141,6 +141,7 @@ namespace Abfallratgeber.Tests
             await app.ImportStandardAsync(TestApp.BinFile(Path.Combine(documents, "jahresuebersicht.xlsx"),
                 new object[] { 14, day, "a1 / b2", null, null, "c3" },
                 new object[] { 14, day.AddDays(1), "Ostermontag", "a1" },
+                new object[] { 14, day.AddDays(3), "Pfingstmontag", "a1" },
                 new object[] { 14, day.AddDays(2), null, null, "Christbaumsammlung" }));
 
             Assert.Equal(new[]

@@ -60,6 +60,11 @@ namespace Abfallratgeber.Tests
             Assert.All(await AlarmsAsync(app), a => Assert.Equal(AlarmNotificationStatus.DeletePending, a.Item2));
             Assert.Equal(2, (await app.AlarmItems.GetAllAsync()).Count);
             Assert.Null(await app.Reminders.GetUserReminderByIdAsync(reminder.Id));
+
+            (app, _, reminder) = await ReminderForR2Async(1, 18);
+            await app.Reminders.Delete(reminder.Id);
+            Assert.All(await AlarmsAsync(app), a => Assert.Equal(AlarmNotificationStatus.DeletePending, a.Item2));
+            Assert.Null(await app.Reminders.GetUserReminderByIdAsync(reminder.Id));
         }
 
         [Fact]

@@ -107,9 +107,9 @@ namespace Abfallratgeber.Droid
         public override void OnBackPressed()
         {
             
-            // Gives an open popup the chance to handle back first; the navigation check below
-            // still runs afterwards.
-            Rg.Plugins.Popup.Popup.SendBackPressed();
+            // Gives an open popup the chance to handle back first; when it does, nothing else runs.
+            if (Rg.Plugins.Popup.Popup.SendBackPressed())
+                return;
             try
             {
                 // Assumes the main page is a FlyoutPage; any other page makes the cast throw, and

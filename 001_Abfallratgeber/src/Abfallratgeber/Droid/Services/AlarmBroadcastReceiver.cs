@@ -49,8 +49,20 @@ namespace Abfallratgeber.Droid.Services
                     Log.Debug(nameof(AlarmBroadcastReceiver), "It was the midnight scheduler");
 
 
-                    // Process pendings
-                    await alarmNotificationService.ProcessPendings();
+                    // Process pendings; GoAsync keeps the broadcast open until they are done
+                    var pendingResult = GoAsync();
+                    try
+                    {
+                        await alarmNotificationService.ProcessPendings();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(nameof(AlarmBroadcastReceiver), $"OnReceive: Error processing pendings ({ex.Message})");
+                    }
+                    finally
+                    {
+                        pendingResult.Finish();
+                    }
                 }
         
         else
@@ -68,6 +80,7 @@ namespace Abfallratgeber.Droid.Services
                     NotificationService.SendNotification(context, notificationId, title, message, true);
 
                     // Delete the database entry
+                    var pendingResult = GoAsync();
                     try
                     {
                         // Removes every entry dated before now, not only the one for this alarm. A
@@ -77,6 +90,10 @@ namespace Abfallratgeber.Droid.Services
                     catch (Exception ex)
                     {
                         Log.Error(nameof(AlarmBroadcastReceiver), $"OnReceive: Error resolving IReminderAlarmRepository ({ex.Message})");
+                    }
+                    finally
+                    {
+                        pendingResult.Finish();
                     }
                 }
             }

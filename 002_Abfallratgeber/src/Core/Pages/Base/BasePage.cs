@@ -24,6 +24,7 @@ namespace Abfallratgeber.Core.Pages.Base
 	        }
 	        catch (System.Exception)
 	        {
+		        throw;
 	        }
 
 			ViewModel.OnViewModelAttachedAsync();

@@ -11,7 +11,8 @@ namespace Abfallratgeber.Core.Pages.Base
 		protected override bool OnBackgroundClicked()
 		{
 			Navigation.PopPopupAsync(true);
-			return base.OnBackgroundClicked();
+			// Already popped here, so the plugin must not pop it again.
+			return false;
 		}
 	}
 }
