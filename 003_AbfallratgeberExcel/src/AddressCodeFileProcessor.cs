@@ -21,10 +21,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         { 
-            // Existing codes are deleted before the file is opened, so a file that cannot be read
-            // leaves the table empty.
-            await AddressCodeRepository.DeleteAllAsync();
-
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); 
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
             using var reader = ExcelReaderFactory.CreateReader(stream);
@@ -37,6 +33,9 @@ namespace Abfallratgeber.Excel
                 .Select(GetFromRawData)
                 .ToList();
 
+            // Existing codes are deleted only once the file has been read, so a file that cannot
+            // be read keeps them.
+            await AddressCodeRepository.DeleteAllAsync();
             await AddressCodeRepository.AddRangeAsync(adressCodes);
         }
 

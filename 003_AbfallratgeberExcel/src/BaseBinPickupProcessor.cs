@@ -32,10 +32,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         {
-            // Only pickups of this processor's bin sizes are removed. This lets the standard and
-            // large-bin files be imported independently of each other.
-            await BinPickupRepository.DeleteAllAsync(this.ProcessedBinSizes);
-            
             var germanyHolidays = GermanyHolidaysProvider.GetHolidays();
 
             // Registering the code-page provider lets ExcelDataReader decode legacy encodings.
@@ -45,6 +41,10 @@ namespace Abfallratgeber.Excel
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
                 using var reader = ExcelReaderFactory.CreateReader(stream);
                 result = reader.AsDataSet();
+                // Only pickups of this processor's bin sizes are removed, and only once the file
+                // has been read. This lets the standard and large-bin files be imported
+                // independently.
+                await BinPickupRepository.DeleteAllAsync(this.ProcessedBinSizes);
 
                 await Task.Run(() =>
                 {

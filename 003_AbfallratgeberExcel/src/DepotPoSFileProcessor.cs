@@ -19,8 +19,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         { 
-            await DepotPoSRepository.DeleteAllAsync();
-
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); 
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
             using var reader = ExcelReaderFactory.CreateReader(stream);
@@ -33,6 +31,7 @@ namespace Abfallratgeber.Excel
                 .Select(GetFromRawData)
                 .ToList();
 
+            await DepotPoSRepository.DeleteAllAsync();
             await DepotPoSRepository.AddRangeAsync(depositContainer);
         }
 

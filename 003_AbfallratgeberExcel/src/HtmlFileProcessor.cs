@@ -19,12 +19,11 @@ namespace Abfallratgeber.Excel
             // "IMPRESSUM.HTML". A re-import replaces only that page.
             string fileName = Path.GetFileName(fullFilePath).ToUpperInvariant();
             
-            HtmlDataRepository.DeleteByName(fileName);
-
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 
             // The file is always read as UTF-8.
             var html = File.ReadAllText(fullFilePath, Encoding.UTF8);
+            HtmlDataRepository.DeleteByName(fileName);
             var data = new HtmlData()
             {
                 Html = html,

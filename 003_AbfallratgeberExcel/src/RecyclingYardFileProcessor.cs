@@ -19,9 +19,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         { 
-            // Yards are deleted before the file is read, so a failed read leaves the table empty.
-            await RecyclingYardRepository.DeleteAllAsync();
-
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); 
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
             using var reader = ExcelReaderFactory.CreateReader(stream);
@@ -34,6 +31,8 @@ namespace Abfallratgeber.Excel
                 .Select(GetFromRawData)
                 .ToList();
 
+            // Yards are deleted only after the file is read, so a failed read keeps them.
+            await RecyclingYardRepository.DeleteAllAsync();
             await RecyclingYardRepository.AddRangeAsync(recyclingYards);
         }
 

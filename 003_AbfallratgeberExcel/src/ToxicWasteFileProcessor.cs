@@ -21,9 +21,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         {
-            // Existing data is deleted before the file is opened, so a missing or unreadable file
-            // leaves the repository empty.
-            await ToxicWasteCollectionRepository.DeleteAllAsync();
             // The code page provider must be registered before ExcelDataReader reads legacy
             // encodings.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -39,6 +36,9 @@ namespace Abfallratgeber.Excel
                 .Select(GetFromRawData)
                 .ToList();
 
+            // Existing data is deleted only once the file has been read, so a missing or
+            // unreadable file keeps it.
+            await ToxicWasteCollectionRepository.DeleteAllAsync();
             await ToxicWasteCollectionRepository.AddRangeAsync(outputData);
         }
 
@@ -57,7 +57,7 @@ namespace Abfallratgeber.Excel
 
                 // A missing sheet is turned into an exception so the catch block can try the
                 // year-suffixed names.
-                var table = reader.AsDataSet().Tables[tableName] ?? throw new Exception();
+                var table = reader.AsDataSet().Tables[tableName] ?? throw new Exception($"No sheet named {tableName}");
 
                 return table;
             }
@@ -68,7 +68,7 @@ namespace Abfallratgeber.Excel
                 int year = DateTime.Now.Year;
 
                 // Lookup order is "Schadstoff", then "Schadstoff_" plus the current year, then
-                // plus the next year; after that null is returned and the caller fails on Rows.
+                // plus the next year; after that the last error is rethrown.
                 if (tableName.Equals("Schadstoff", StringComparison.OrdinalIgnoreCase))
                 {
                     return GetTable(reader, $"Schadstoff_{year}");
@@ -79,7 +79,7 @@ namespace Abfallratgeber.Excel
                     return GetTable(reader, $"Schadstoff_{year + 1}");
                 }
 
-                return null;
+                throw;
             }
         }
     }

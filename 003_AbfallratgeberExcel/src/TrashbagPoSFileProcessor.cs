@@ -21,9 +21,6 @@ namespace Abfallratgeber.Excel
 
         public async Task ProcessAsync(string fullFilePath)
         {
-            // Deletion happens first, so a failing read leaves no sales points stored.
-            await TrashbagPoSRepository.DeleteAllAsync();
-
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
@@ -47,6 +44,9 @@ namespace Abfallratgeber.Excel
                 }
             }
 
+            // Deletion happens only after the read, so a failing read keeps the stored sales
+            // points.
+            await TrashbagPoSRepository.DeleteAllAsync();
             await TrashbagPoSRepository.AddRangeAsync(items);
         }
 

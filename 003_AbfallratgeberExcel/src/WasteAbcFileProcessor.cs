@@ -20,9 +20,6 @@ namespace Abfallratgeber.Excel
         public async Task ProcessAsync(string fullFilePath)
         {
 
-            // Deletion runs before the file is read, so a read failure leaves the glossary empty.
-            await WasteAbcRepository.DeleteAllAsync();
-
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
@@ -35,6 +32,8 @@ namespace Abfallratgeber.Excel
                 .Select(GetFromRawData)
                 .ToList();
 
+            // Deletion runs after the file is read, so a read failure keeps the glossary.
+            await WasteAbcRepository.DeleteAllAsync();
             await WasteAbcRepository.AddRangeAsync(wasteAbcItems);
         }
 

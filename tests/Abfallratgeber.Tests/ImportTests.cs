@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Abfallratgeber.Excel;
+using Abfallratgeber.Models;
 using Abfallratgeber.Repositories;
 using de.galmenex.services;
 using Xunit;
@@ -127,6 +128,48 @@ namespace Abfallratgeber.Tests
             Assert.Equal(new[] { "Am Dom 1" }, (await repository.GetAllClothesAsync()).Select(c => c.Address));
             Assert.Equal(new[] { "Am Dom 1", "Ring 2" }, (await repository.GetAllGlassAsync()).Select(c => c.Address));
             Assert.Equal(50.93, (await repository.GetAllGlassAsync())[1].Latitude);
+        }
+
+        [Fact]
+        public async Task AFailingImportKeepsThePreviousRows()
+        {
+            var documents = TestHome.Use();
+            var app = new TestApp();
+            var toxic = new ToxicWasteCollectionRepository();
+            var codes = new AddressCodeRepository();
+            var yards = new RecyclingYardRepository();
+            var depots = new DepositContainerRepository();
+            var pages = new HtmlDataRepository();
+            await toxic.AddAsync(new ToxicWaste { Place = "Neumarkt" });
+            await codes.AddAsync(new AddressCode { Street = "Breite Straße" });
+            await yards.AddAsync(new RecyclingYard { Yard = "Ossendorf" });
+            await depots.AddAsync(new DepositContainer { Address = "Am Dom 1" });
+            await pages.AddAsync(new HtmlData { Name = "IMPRESSUM.HTML", Html = "<p>alt</p>" });
+            await app.ImportStandardAsync(TestApp.BinFile(Path.Combine(documents, "standard.xlsx"), new object[] { 14, new DateTime(2030, 4, 1), "a1" }));
+            var missing = Path.Combine(documents, "fehlt.xlsx");
+            var broken = Path.Combine(documents, "kaputt.xlsx");
+            File.WriteAllText(broken, "<html>Fehler</html>");
+            var hintsOnly = Xlsx.Write(Path.Combine(documents, "hinweise.xlsx"), ("Hinweise", new[] { new object[] { "Hinweis" } }));
+
+            foreach (var file in new[] { missing, broken, hintsOnly })
+            {
+                await Assert.ThrowsAnyAsync<Exception>(() => new ToxicWasteFileProcessor { ToxicWasteCollectionRepository = toxic }.ProcessAsync(file));
+                await Assert.ThrowsAnyAsync<Exception>(() => new AddressCodeFileProcessor { AddressCodeRepository = codes }.ProcessAsync(file));
+            }
+            foreach (var file in new[] { missing, broken })
+            {
+                await Assert.ThrowsAnyAsync<Exception>(() => new RecyclingYardFileProcessor { RecyclingYardRepository = yards }.ProcessAsync(file));
+                await Assert.ThrowsAnyAsync<Exception>(() => new DepotPoSFileProcessor { DepotPoSRepository = depots }.ProcessAsync(file));
+                await Assert.ThrowsAnyAsync<Exception>(() => app.ImportStandardAsync(file));
+            }
+            await Assert.ThrowsAnyAsync<Exception>(() => new HtmlFileProcessor { HtmlDataRepository = pages }.ProcessAsync(Path.Combine(documents, "impressum.html")));
+
+            Assert.Equal("Neumarkt", Assert.Single(await toxic.GetAllAsync()).Place);
+            Assert.Equal("Breite Straße", Assert.Single(await codes.GetAllAsync()).Street);
+            Assert.Equal("Ossendorf", Assert.Single(await yards.GetAllAsync()).Yard);
+            Assert.Equal("Am Dom 1", Assert.Single(await depots.GetAllAsync()).Address);
+            Assert.Equal("<p>alt</p>", pages.GetData("IMPRESSUM.HTML").Html);
+            Assert.Equal("A1", Assert.Single(await app.Pickups.GetAllAsync()).AreaCode);
         }
 
         private static async Task<(DateTime, W, B, D, string)[]> PickupsAsync(TestApp app) => (await app.Pickups.GetAllAsync())
