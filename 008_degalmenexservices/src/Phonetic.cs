@@ -36,7 +36,7 @@ namespace de.galmenex.services
             private readonly Dictionary<string, string> _matchTablePhoneticCharacters = new Dictionary<string, string>()
             {
                 {
-                    "ß", "ss"
+                    "ß", "SS"
                 },
                 {
                     "ä", "ae"
@@ -123,8 +123,8 @@ namespace de.galmenex.services
                 var processText = string.Empty;
                 foreach (string text in preprocessTextArray)
                 {
-                    // Part codes are joined with no separator, so zero cleanup also merges zeros
-                    // across part boundaries.
+                    // Part codes are joined with no separator, so the cleanup also merges equal
+                    // digits across part boundaries.
                     processText += Processing(text);
                 }
 
@@ -157,7 +157,7 @@ namespace de.galmenex.services
                     string value = rawTextArray[i];
 
                     // Remove all no alphabatical characters
-                    value = Regex.Replace(value, "/[^a-zA-Z]/", string.Empty).ToUpper(CultureInfo.InvariantCulture);
+                    value = Regex.Replace(value, "[^a-zA-ZäöüÄÖÜß]", string.Empty).ToUpper(CultureInfo.InvariantCulture);
 
                     // Replace characters
                     value = ReplaceCharacters(value);
@@ -261,21 +261,19 @@ namespace de.galmenex.services
                                 {
                                     currentCode = "4";
                                 }
-
-                                // Not S Z after A H K O Q U X
-                                if (before4.Contains(previousChar) && !after8.Contains(nextChar))
+                                else
                                 {
+                                    // After S or Z, or not before A H K O Q U X, it codes as 8.
                                     currentCode = "8";
                                 }
                             }
                             break;
                         default:
-                            // do nothing;
+                            // H codes as nothing
+                            currentCode = string.Empty;
                             break;
                     }
 
-                    // currentCode is declared outside the loop, so a letter that reaches default,
-                    // or a C whose two checks both fail, appends the previous letter's code again.
                     code += currentCode;
                 }
 
@@ -287,16 +285,16 @@ namespace de.galmenex.services
             {
                 string newText = string.Empty;
 
-                bool workAround = false;
+                char previous = '\0';
                 foreach (var chr in text)
                 {
-                    if (!workAround || workAround && chr != '0')
+                    if (chr != previous && (chr != '0' || newText.Length == 0))
                     {
                         newText += chr.ToString();
                     }
-                    // A '0' is kept only when the character before it was not '0', so runs of
-                    // zeros shrink to one: "00102" becomes "0102".
-                    workAround = chr == '0';
+                    // Runs of equal digits shrink to one, and a '0' is kept only at the start:
+                    // "00102" becomes "012".
+                    previous = chr;
                 }
                 return newText;
             }

@@ -20,6 +20,16 @@ namespace Abfallratgeber.Tests
         }
 
         [Fact]
+        public void WordsGetTheirCologneCodeWithRepeatsMergedAndInnerZerosDropped()
+        {
+            Assert.Equal("3412", "Wikipedia".ToPhoneticCode());
+            Assert.Equal("17863", "Breschnew".ToPhoneticCode());
+            Assert.Equal("65752682", "Müller-Lüdenscheidt".ToPhoneticCode());
+            Assert.Equal("67828", "Mercedes".ToPhoneticCode());
+            Assert.Equal(("8278", "8278"), ("Straße".ToPhoneticCode(), "Strasse".ToPhoneticCode()));
+        }
+
+        [Fact]
         public async Task DebouncerRunsOnlyTheLatestActionOnceTheDelayPasses()
         {
             var executer = new Executer();
