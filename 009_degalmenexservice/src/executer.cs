@@ -22,23 +22,25 @@ public class Executer {
         }
 
         // Initialize new CancellationTokenSources
-        _debounceCancellationTokenSource = new CancellationTokenSource();
-        _continuationCancellationTokenSource = new CancellationTokenSource();
+        var debounceCancellationTokenSource = _debounceCancellationTokenSource = new CancellationTokenSource();
+        var continuationCancellationTokenSource = _continuationCancellationTokenSource = new CancellationTokenSource();
 
         // Start a new debounce task
         _debounceTask = Task.Delay(delay, _debounceCancellationTokenSource.Token)
             .ContinueWith((task) => {
                 // The continuation runs whether the delay finished or was canceled, so this check
                 // is what keeps a superseded action from running.
-                if (!_debounceCancellationTokenSource.IsCancellationRequested &&
-                    !_continuationCancellationTokenSource.IsCancellationRequested) {
+                if (!debounceCancellationTokenSource.IsCancellationRequested &&
+                    !continuationCancellationTokenSource.IsCancellationRequested) {
                     // Execute the callback if no cancellation was requested
                     action?.Invoke();
                 }
 
-                // Reset the debounce task and CancellationTokenSource
-                _debounceTask = null;
-                _debounceCancellationTokenSource.Dispose();
+                // Reset the debounce task, unless a newer call replaced it, and dispose this call's
+                // CancellationTokenSource
+                if (_debounceCancellationTokenSource == debounceCancellationTokenSource)
+                    _debounceTask = null;
+                debounceCancellationTokenSource.Dispose();
             }, _continuationCancellationTokenSource.Token); // Chain continuation on the debounce task
     }
 }

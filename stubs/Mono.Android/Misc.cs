@@ -147,7 +147,7 @@ namespace Android.Locations
 
     public class Geocoder : Java.Lang.Object
     {
-        /// <summary>Stand-in answer: the addresses every lookup returns.</summary>
+        /// <summary>Stand-in answer: the addresses every lookup returns; null as a device without a geocoder backend answers.</summary>
         public static List<Address> Answer { get; set; } = new List<Address>();
         /// <summary>Stand-in record: each (latitude, longitude) asked for.</summary>
         public static List<(double Latitude, double Longitude)> Requests { get; } = new List<(double, double)>();
@@ -159,7 +159,8 @@ namespace Android.Locations
         {
             lock (Requests) Requests.Add((latitude, longitude));
             StandIn.Trace(string.Format(CultureInfo.InvariantCulture, "[geocoder] {0}, {1}", latitude, longitude));
-            var list = new List<Address>(Answer ?? new List<Address>());
+            if (Answer == null) return Task.FromResult<IList<Address>>(null);
+            var list = new List<Address>(Answer);
             if (list.Count > maxResults) list.RemoveRange(maxResults, list.Count - maxResults);
             return Task.FromResult<IList<Address>>(list);
         }

@@ -158,6 +158,12 @@ namespace Abfallratgeber.Tests
 
             Ui.Run(() => toggle.IsToggled = false);
             Assert.Equal(Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings, StandIn.StartedIntents.Last().Action);
+
+            var started = StandIn.StartedIntents.Count;
+            Android.OS.Build.VERSION.SdkInt = Android.OS.BuildVersionCodes.Lollipop;
+            Ui.Run(() => IoC.Container.Resolve<IPowerManagement>().OpenIgnoreBatteryOptimizationSettings());
+            Android.OS.Build.VERSION.SdkInt = Android.OS.BuildVersionCodes.R;
+            Assert.Equal(started, StandIn.StartedIntents.Count);
         }
 
         [Fact]
@@ -185,6 +191,11 @@ namespace Abfallratgeber.Tests
             Assert.True(Ui.Until(() => model.HouseNumber == "12"));
             Assert.Equal(("50667", "Hohe Straße"), (model.PostalCode, model.Street));
             Assert.Equal((50.9375, 6.9603), Geocoder.Requests.Last());
+
+            Geocoder.Answer = null;
+            Ui.Run(() => model.GpsGetLocationButtonPressed.Execute(null));
+            Assert.True(Ui.Until(() => model.HouseNumber == null));
+            Assert.Empty(StandIn.Crashes);
         }
 
         [Fact]
@@ -359,10 +370,13 @@ namespace Abfallratgeber.Tests
 
             Ui.Run(() => native.Text = "Mai");
             Assert.Equal(new[] { "Mainzer Straße", "Meyerweg" }, native.DropDownItems);
+            Assert.Equal(3, entry.Suggestions.Count());
             Ui.Run(() => native.PerformItemClick(1));
             Assert.Equal("Meyerweg", entry.Text);
             Ui.Run(() => entry.Text = "Bahnhofstraße");
             Assert.Equal("Bahnhofstraße", native.Text);
+            Ui.Run(() => { native.SetSelection(5); native.Text = "Bahnxhofstraße"; });
+            Assert.Equal(("Bahnxhofstraße", 5), (entry.Text, native.SelectionStart));
 
             Ui.Run(() => entry.Focus());
             Ui.Run(() => native.OnEditorAction(native.ImeOptions));

@@ -82,14 +82,14 @@ namespace Abfallratgeber.UIComponents.Calendar
         {
         }
         /// <summary>
-        /// Returns before the base call when the context is not a CalendarSheetModel, so the base
-        /// handler is skipped then.
+        /// When the context is not a CalendarSheetModel, only the base handler runs.
         /// </summary>
         protected override void OnBindingContextChanged()
         {
             var dataItem = BindingContext as CalendarSheetModel;
             if (dataItem == null)
             {
+                base.OnBindingContextChanged();
                 return;
             }
             // Assumes the cell's View is a CalendarView; any other view makes v null and the next

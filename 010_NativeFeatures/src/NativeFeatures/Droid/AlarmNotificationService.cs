@@ -69,17 +69,17 @@ namespace NativeFeatures.Droid
 
             if (modifiedNotifications.Count() > 0)
             {
-                modifiedNotifications.ForEach(notification =>
+                foreach (var notification in modifiedNotifications)
                 {
                     if (notification.UniqueId != 0)
                     {
                         //cancel & update...
                         CancelAlarm(notification);
-                        SetAlarm(notification);
-                        // Not awaited; the loop continues before the repository update completes.
-                        AlarmRepository.SetActive(notification.ID, notification.UniqueId);
+                        // Marked active only once its alarm is set; else it stays pending.
+                        if (SetAlarm(notification))
+                            await AlarmRepository.SetActive(notification.ID, notification.UniqueId);
                     }
-                });
+                }
             }
             
             // Actives
@@ -87,13 +87,13 @@ namespace NativeFeatures.Droid
 
             if (pendingActive.Count() > 0)
             {
-                pendingActive.ForEach(notification =>
+                foreach (var notification in pendingActive)
                 {
                     // set id...
                     notification.UniqueId = 72539205 + notification.ID;
-                    SetAlarm(notification);
-                    AlarmRepository.SetActive(notification.ID, notification.UniqueId);
-                });
+                    if (SetAlarm(notification))
+                        await AlarmRepository.SetActive(notification.ID, notification.UniqueId);
+                }
             }
         }
 
@@ -165,11 +165,11 @@ namespace NativeFeatures.Droid
 
                 if ((int) Build.VERSION.SdkInt >= 23) // M Marshmallow
                 {
-                    // From API 23 the alarm also fires during Doze; SetExact handles 21-22 and
+                    // From API 23 the alarm also fires during Doze; SetExact handles 19-22 and
                     // plain Set is used below that.
                     _alarmManager.SetExactAndAllowWhileIdle(AlarmType.RtcWakeup, date.Time, pendingIntent);
                 }
-                else if ((int) Build.VERSION.SdkInt >= 21) // L Lollipop
+                else if ((int) Build.VERSION.SdkInt >= 19) // K KitKat
                 {
                     _alarmManager.SetExact(AlarmType.RtcWakeup, date.Time, pendingIntent);
                 }

@@ -26,7 +26,7 @@ namespace NativeFeatures.Droid
 #pragma warning restore CS0618 // Typ oder Element ist veraltet
 			// Asks for at most one result. Street and house number come from Thoroughfare and
 			// SubThoroughfare.
-			var addresses = ( await geocoder.GetFromLocationAsync( latitude, longitude, 1 ) ).Select( item => new GeoAddress
+			var addresses = ( await geocoder.GetFromLocationAsync( latitude, longitude, 1 ) )?.Select( item => new GeoAddress
 			{
 				Locality = item.Locality,
 				PostalCode = item.PostalCode,

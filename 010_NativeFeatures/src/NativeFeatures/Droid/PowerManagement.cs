@@ -31,7 +31,7 @@ namespace NativeFeatures.Droid
         {
             // Returns early only on API levels below 23, where the exemption is already reported
             // as granted.
-            if (!IsIgnoringBatteryOptimizations && (int) Build.VERSION.SdkInt < 23)
+            if ((int) Build.VERSION.SdkInt < 23)
             {
                 return;
             }

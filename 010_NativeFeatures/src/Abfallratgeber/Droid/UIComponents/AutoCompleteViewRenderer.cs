@@ -120,10 +120,16 @@ namespace Abfallratgeber.Droid.UIComponents
 		}
 		
 		/// <summary>
-		/// Moves the caret to the end after replacing the text, so further typing appends.
+		/// Moves the caret to the end after replacing the text, so further typing appends. Text the
+		/// native view already shows (the user's own edit) is left alone, and so is its caret.
 		/// </summary>
 		private void OnXamTextChanged( object sender, Xamarin.Forms.TextChangedEventArgs e )
 		{
+			if( _nativeView.Text == e.NewTextValue )
+			{
+				return;
+			}
+			
 			_nativeView.Text = e.NewTextValue;
 			_nativeView.SetSelection( _nativeView.Text.Length );
 		}
@@ -174,9 +180,9 @@ namespace Abfallratgeber.Droid.UIComponents
 		{
 			_textViewResourceId = textViewResourceId;
 			
-			// A null list becomes empty here, but the base adapter still receives the original
-			// argument.
-			_list = list ?? new List<AutocompleteDataModel>();
+			// Copied, so that the filter's results never change the caller's list; the base adapter
+			// still receives the original argument.
+			_list = new List<AutocompleteDataModel>( list ?? new List<AutocompleteDataModel>() );
 			
 			_filter = new PhoneticFilter( this, _list );
 		}

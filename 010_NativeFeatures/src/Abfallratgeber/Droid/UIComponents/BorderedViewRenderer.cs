@@ -24,7 +24,7 @@ namespace Abfallratgeber.Droid.UIComponents
         {
             base.OnElementChanged(e);
 
-            switch (this.Element.BorderType)
+            switch (this.Element?.BorderType)
             {
                 case BorderTypeEnum.Mask:
                     // Removes any resource background, then fills with a plain color and no

@@ -68,6 +68,7 @@ namespace NativeFeatures.Droid.Renderer
                         mPaint.Color = _wasteTypes[0].BorderColor.ToAndroid();
                         mPaint.SetStyle(Paint.Style.Stroke);
                         mPaint.StrokeWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Android.App.Application.Context.Resources.DisplayMetrics);
+                        mPaint.SetPathEffect(null);
                         mPath.Reset();
                         mPath.MoveTo(0, 0);
                         mPath.LineTo(0, canvas.Height);
@@ -105,6 +106,7 @@ namespace NativeFeatures.Droid.Renderer
                 case BorderTypeEnum.Standard:
                     mPaint.Color = wasteType.BackgroundColor.ToAndroid();
                     mPaint.SetStyle(Paint.Style.Fill);
+                    mPaint.SetPathEffect(null);
                     break;
                 case BorderTypeEnum.Dashed:
                     mPaint.Color = wasteType.BorderColor.ToAndroid();
@@ -116,6 +118,7 @@ namespace NativeFeatures.Droid.Renderer
                     mPaint.Color = wasteType.BorderColor.ToAndroid();
                     mPaint.SetStyle(Paint.Style.Stroke);
                     mPaint.StrokeWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Android.App.Application.Context.Resources.DisplayMetrics);
+                    mPaint.SetPathEffect(null);
                     break;
             }
 
