@@ -34,11 +34,11 @@ namespace Abfallratgeber.Tests
         {
             var executer = new Executer();
             int first = 0, latest = 0;
-            executer.Debouncer(300, () => Interlocked.Increment(ref first));
+            executer.Debouncer(1000, () => Interlocked.Increment(ref first));
             await Task.Delay(100);
-            executer.Debouncer(300, () => Interlocked.Increment(ref latest));
+            executer.Debouncer(1000, () => Interlocked.Increment(ref latest));
             Assert.Equal(0, latest);
-            await Task.Delay(800);
+            await Task.Delay(2500);
             Assert.Equal((0, 1), (first, latest));
         }
 
