@@ -41,6 +41,8 @@ namespace NativeFeatures.Droid.Renderer
             // With a null or empty array, only the base colour is drawn.
             if (_wasteTypes != null && _wasteTypes.Length > 0)
             {
+                // Only Dashed types draw with the dash effect; every draw starts without it.
+                mPaint.SetPathEffect(null);
                 switch (_wasteTypes[0].BorderType)
                 {
                     case BorderTypeEnum.Standard:
@@ -68,7 +70,6 @@ namespace NativeFeatures.Droid.Renderer
                         mPaint.Color = _wasteTypes[0].BorderColor.ToAndroid();
                         mPaint.SetStyle(Paint.Style.Stroke);
                         mPaint.StrokeWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Android.App.Application.Context.Resources.DisplayMetrics);
-                        mPaint.SetPathEffect(null);
                         mPath.Reset();
                         mPath.MoveTo(0, 0);
                         mPath.LineTo(0, canvas.Height);
@@ -101,12 +102,12 @@ namespace NativeFeatures.Droid.Renderer
         /// </summary>
         private void FillPath(Canvas canvas, int offset, WasteType wasteType)
         {
+            mPaint.SetPathEffect(null);
             switch (wasteType.BorderType)
             {
                 case BorderTypeEnum.Standard:
                     mPaint.Color = wasteType.BackgroundColor.ToAndroid();
                     mPaint.SetStyle(Paint.Style.Fill);
-                    mPaint.SetPathEffect(null);
                     break;
                 case BorderTypeEnum.Dashed:
                     mPaint.Color = wasteType.BorderColor.ToAndroid();
@@ -118,7 +119,6 @@ namespace NativeFeatures.Droid.Renderer
                     mPaint.Color = wasteType.BorderColor.ToAndroid();
                     mPaint.SetStyle(Paint.Style.Stroke);
                     mPaint.StrokeWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Android.App.Application.Context.Resources.DisplayMetrics);
-                    mPaint.SetPathEffect(null);
                     break;
             }
 
