@@ -4,7 +4,7 @@ using Plugin.Iconize;
 using System;
 using System.Collections.Generic;
 
-namespace NativeFeatures.Droid.Renderer.Iconize.NativeFeatures.Droid.Renderer.Iconize
+namespace NativeFeatures.Droid.Renderer.Iconize
 {
     public static class PlatformExtensions
     {
