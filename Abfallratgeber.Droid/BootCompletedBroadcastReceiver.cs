@@ -18,7 +18,7 @@ namespace Abfallratgeber.Droid
             // case-insensitive compare keep any other delivery from rebuilding alarms.
             if (intent.Action != null && context != null && intent.Action.Equals(Intent.ActionBootCompleted, StringComparison.InvariantCultureIgnoreCase))
             {
-                Log.Debug(nameof(BootCompletedBroadcastReceiver), "Received Boot Complete Broadcast Intent Action. Starting ReminderAlarmService");
+                Log.Debug(nameof(BootCompletedBroadcastReceiver), "Received Boot Complete Broadcast Intent Action. Starting AlarmNotificationService");
                 // Android clears AlarmManager alarms on reboot, so reminders must be armed again
                 // here, with AlarmBroadcastReceiver as the receiver type.
                 await new AlarmNotificationService(context, typeof(AlarmBroadcastReceiver)).ReSetActive();

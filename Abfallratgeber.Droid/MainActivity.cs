@@ -173,13 +173,13 @@ namespace Abfallratgeber.Droid
         /// </summary>
         async System.Threading.Tasks.Task<bool> RequestPermissionAsync(Permission permission, string title, string message)
         {
-            var hasLocationPermission = await CrossPermissions.Current.CheckPermissionStatusAsync(permission);
-            if (hasLocationPermission != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(permission);
+            if (status != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
             {
-                var showLocationPermissionRational = await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(permission);
+                var shouldShowRationale = await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(permission);
                 // When a rationale is due, the request is made only after the user confirms with
                 // OK.
-                if (showLocationPermissionRational == true)
+                if (shouldShowRationale)
                 {
 
                     AlertDialogShow(title, message,
@@ -213,9 +213,7 @@ namespace Abfallratgeber.Droid
             }
             catch
             {
-                var permissionName = "Error requesting permissions";
-
-                Toast.MakeText(this, permissionName, ToastLength.Short).Show();
+                Toast.MakeText(this, "Error requesting permissions", ToastLength.Short).Show();
 
                 return false;
             }
@@ -253,7 +251,7 @@ namespace Abfallratgeber.Droid
                 return;
             }
             var token = result.ToString();
-            Android.Util.Log.Debug($"{nameof(OnSuccess)}", "FCM token: " + token);
+            Android.Util.Log.Debug(nameof(OnSuccess), "FCM token: " + token);
             SendRegistrationToServer(token);
         }
 

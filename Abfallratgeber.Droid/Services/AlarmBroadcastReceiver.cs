@@ -40,11 +40,11 @@ namespace Abfallratgeber.Droid.Services
                 var alarmNotificationService = new AlarmNotificationService(context, typeof(AlarmBroadcastReceiver));
 
                 // Check if this is the midnight scheduler
-                var requestCode = intent.GetIntExtra("request_code", 0);
+                var requestCode = intent.GetIntExtra(Constants.EXTRA_REQUEST_CODE, 0);
 
                 // MidnightSchedulerService puts this request code on its daily alarm. Any other
                 // alarm is treated as a reminder to display.
-                if (requestCode == 233000)
+                if (requestCode == Constants.MIDNIGHT_SCHEDULER_REQUEST_CODE)
                 {
                     Log.Debug(nameof(AlarmBroadcastReceiver), "It was the midnight scheduler");
 
@@ -68,11 +68,11 @@ namespace Abfallratgeber.Droid.Services
         else
                 {
                     // Display Notification
-                    string message = intent.GetStringExtra("message");
-                    string title = intent.GetStringExtra("title");
+                    string message = intent.GetStringExtra(Constants.EXTRA_MESSAGE);
+                    string title = intent.GetStringExtra(Constants.EXTRA_TITLE);
                     // Without the extra, a fixed ID is used, so such notifications replace one
                     // another.
-                    var notificationId = intent.GetIntExtra("notification_id", 72539205);
+                    var notificationId = intent.GetIntExtra(Constants.EXTRA_NOTIFICATION_ID, Constants.UNIQUE_NOTIFICATION_ID_BASE);
 
                     Log.Debug(nameof(AlarmBroadcastReceiver), $"Preparing notification for notification ID {notificationId}, title '{title}', message '{message}'");
                     // true adds the snooze action, which NotificationService shows only on Android
@@ -89,7 +89,7 @@ namespace Abfallratgeber.Droid.Services
                     }
                     catch (Exception ex)
                     {
-                        Log.Error(nameof(AlarmBroadcastReceiver), $"OnReceive: Error resolving IReminderAlarmRepository ({ex.Message})");
+                        Log.Error(nameof(AlarmBroadcastReceiver), $"OnReceive: Error resolving IAlarmNotificationRepository ({ex.Message})");
                     }
                     finally
                     {

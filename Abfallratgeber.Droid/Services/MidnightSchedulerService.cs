@@ -31,24 +31,24 @@ namespace Abfallratgeber.Droid.Services
 
         public void SetMidnightAlarm()
         {
-            var dayOfMonth = DateTime.Now;
-            Calendar currentTime = Calendar.GetInstance(Java.Util.Locale.Germany);
+            var now = DateTime.Now;
+            Calendar calendar = Calendar.GetInstance(Java.Util.Locale.Germany);
 
             // Calendar months are zero-based, so a DateTime month of 3 becomes 2. The trigger is
             // 00:20:00 of today.
-            currentTime.Set(dayOfMonth.Year, dayOfMonth.Month - 1, dayOfMonth.Day, 0, 20, 0);
-            Date teatime = currentTime.Time;
+            calendar.Set(now.Year, now.Month - 1, now.Day, 0, 20, 0);
+            Date triggerTime = calendar.Time;
 
 
             Intent midnightIntent = new Intent(_context, _receiverType);
-            midnightIntent.PutExtra("request_code", 233000);
+            midnightIntent.PutExtra(Constants.EXTRA_REQUEST_CODE, Constants.MIDNIGHT_SCHEDULER_REQUEST_CODE);
 
             // CancelCurrent replaces an earlier midnight alarm with this request code, so repeated
             // calls never stack alarms. Today's 00:20 is usually past, so the first run fires at
             // once, then every 24 hours.
-            var midnightAlarmPendingIntent = PendingIntent.GetBroadcast(_context, 233000, midnightIntent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
+            var midnightAlarmPendingIntent = PendingIntent.GetBroadcast(_context, Constants.MIDNIGHT_SCHEDULER_REQUEST_CODE, midnightIntent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
 
-            _alarmManager.SetRepeating(AlarmType.RtcWakeup, teatime.Time, MidnightSchedulerService.DayInMillis, midnightAlarmPendingIntent);
+            _alarmManager.SetRepeating(AlarmType.RtcWakeup, triggerTime.Time, MidnightSchedulerService.DayInMillis, midnightAlarmPendingIntent);
         }
     }
 }

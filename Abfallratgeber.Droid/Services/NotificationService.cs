@@ -8,6 +8,7 @@ using System;
 using Autofac;
 using Abfallratgeber.Interfaces;
 using Abfallratgeber.Interfaces.Services;
+using NativeFeatures.Droid;
 using Application = Android.App.Application;
 
 namespace Abfallratgeber.Droid.Services
@@ -37,9 +38,9 @@ namespace Abfallratgeber.Droid.Services
                 | PendingIntentFlags.Immutable);
 
             var snoozeIntent = new Intent(context, typeof(SnoozeBroadcastReceiver));
-            snoozeIntent.SetAction("snooze_action");
-            snoozeIntent.PutExtra("notification_id", notificationId);
-            snoozeIntent.PutExtra("message", message);
+            snoozeIntent.SetAction(Constants.ACTION_SNOOZE);
+            snoozeIntent.PutExtra(Constants.EXTRA_NOTIFICATION_ID, notificationId);
+            snoozeIntent.PutExtra(Constants.EXTRA_MESSAGE, message);
 
             // It shares the request code with the content intent, but a broadcast and an activity
             // PendingIntent never collide.
@@ -59,14 +60,14 @@ namespace Abfallratgeber.Droid.Services
 
             // The snooze button is added only on Android 7.0 (API 24) and later, and only when
             // requested.
-            if (hasSnoozeButton && (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.N)
+            if (hasSnoozeButton && Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 notificationBuilder = notificationBuilder.AddAction(Resource.Drawable.outline_timelapse_24, context.GetString(Resource.String.PushNotificationSnooze), snoozePendingIntent);
             }
 
             // From Android 8.0, a notification without a channel is not shown, so the channel is
             // ensured before every Notify.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 manager.CreateNotificationChannel(CreateNotificationChannel(context));
                 notificationBuilder.SetChannelId(NotificationChannelId);
@@ -78,8 +79,8 @@ namespace Abfallratgeber.Droid.Services
 
         private static NotificationChannel CreateNotificationChannel(Context context)
         {
-            string Name = context.GetString(Resource.String.PushNotificationChannelDescription);
-            NotificationChannel notificationChannel = new NotificationChannel(NotificationChannelId, Name, NotificationImportance.Default);
+            string name = context.GetString(Resource.String.PushNotificationChannelDescription);
+            NotificationChannel notificationChannel = new NotificationChannel(NotificationChannelId, name, NotificationImportance.Default);
             // No vibration, lights on, and full content shown on the lock screen.
             notificationChannel.EnableVibration(false);
             notificationChannel.EnableLights(true);

@@ -16,12 +16,12 @@ namespace Abfallratgeber.Droid.Services
 
             // Only the snooze action built by NotificationService is handled; other intents are
             // ignored.
-            if (intent.Action == "snooze_action")
+            if (intent.Action == Constants.ACTION_SNOOZE)
             {
-                int notificationId = intent.GetIntExtra("notification_id", -1);
-                string message = intent.GetStringExtra("message");
+                int notificationId = intent.GetIntExtra(Constants.EXTRA_NOTIFICATION_ID, -1);
+                string message = intent.GetStringExtra(Constants.EXTRA_MESSAGE);
 
-                var reminderAlarmService = new AlarmNotificationService(context, typeof(AlarmBroadcastReceiver));
+                var alarmNotificationService = new AlarmNotificationService(context, typeof(AlarmBroadcastReceiver));
                 // -1 marks a missing ID. Nothing is scheduled then, and the notification stays.
                 if (notificationId != -1)
                 {
@@ -30,7 +30,7 @@ namespace Abfallratgeber.Droid.Services
                         // Re-arms the same ID and message one hour from now, then removes the
                         // shown notification. If scheduling throws, Cancel is skipped and the
                         // notification stays.
-                        reminderAlarmService.SetSnoozeAlarm(notificationId, message, DateTime.Now.AddHours(1));
+                        alarmNotificationService.SetSnoozeAlarm(notificationId, message, DateTime.Now.AddHours(1));
                         NotificationManager.FromContext(context).Cancel(notificationId);
                     }
                     catch (Exception ex)

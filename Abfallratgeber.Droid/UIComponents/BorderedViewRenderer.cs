@@ -34,18 +34,18 @@ namespace Abfallratgeber.Droid.UIComponents
                     break;
                 
                 case BorderTypeEnum.SimpleRounded:
-                    var gdMask = new GradientDrawable();
-                    gdMask.SetColor(Element.BackgroundColor.ToAndroidPreserveDisabled(ColorStateList.ValueOf(Element.BackgroundColor.ToAndroid())));
+                    var gdDashed = new GradientDrawable();
+                    gdDashed.SetColor(Element.BackgroundColor.ToAndroidPreserveDisabled(ColorStateList.ValueOf(Element.BackgroundColor.ToAndroid())));
                     
                     // 4dp border dashed with 10dp dashes and 5dp gaps, converted to pixels for the
                     // screen density.
-                    gdMask.SetStroke(
+                    gdDashed.SetStroke(
                         (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 4, Resources.DisplayMetrics),
                         Element.BorderColor.ToAndroid(),
                         (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 10, Resources.DisplayMetrics),
                         (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Resources.DisplayMetrics));
 
-                    this.Background = gdMask;
+                    this.Background = gdDashed;
                     break;
                 
                 case BorderTypeEnum.Simple:

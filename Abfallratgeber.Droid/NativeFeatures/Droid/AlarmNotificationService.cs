@@ -33,7 +33,7 @@ namespace NativeFeatures.Droid
 
         public AlarmNotificationService(Context context, Type receiverType)
         {
-            Log.Debug("AlarmNotificationService", "Initializing ReminderAlarmService");
+            Log.Debug("AlarmNotificationService", "Initializing AlarmNotificationService");
             _context = context;
             _receiverType = receiverType;
             _alarmManager = AlarmManager.FromContext(_context);
@@ -90,7 +90,7 @@ namespace NativeFeatures.Droid
                 foreach (var notification in pendingActive)
                 {
                     // set id...
-                    notification.UniqueId = 72539205 + notification.ID;
+                    notification.UniqueId = Constants.UNIQUE_NOTIFICATION_ID_BASE + notification.ID;
                     if (SetAlarm(notification))
                         await AlarmRepository.SetActive(notification.ID, notification.UniqueId);
                 }
@@ -103,11 +103,11 @@ namespace NativeFeatures.Droid
         /// </summary>
         public async Task ReSetActive()
         {
-            var pendingActive = await AlarmRepository.GetAllActive();
+            var activeNotifications = await AlarmRepository.GetAllActive();
 
-            if (pendingActive.Count() > 0)
+            if (activeNotifications.Count() > 0)
             {
-                pendingActive.ForEach(notification =>
+                activeNotifications.ForEach(notification =>
                 {
                     if (notification.UniqueId != 0)
                     {
@@ -163,13 +163,13 @@ namespace NativeFeatures.Droid
                 // UpdateCurrent keeps one PendingIntent per request code and refreshes its extras.
                 var pendingIntent = PendingIntent.GetBroadcast(_context, notification.UniqueId, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
-                if ((int) Build.VERSION.SdkInt >= 23) // M Marshmallow
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                 {
                     // From API 23 the alarm also fires during Doze; SetExact handles 19-22 and
                     // plain Set is used below that.
                     _alarmManager.SetExactAndAllowWhileIdle(AlarmType.RtcWakeup, date.Time, pendingIntent);
                 }
-                else if ((int) Build.VERSION.SdkInt >= 19) // K KitKat
+                else if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 {
                     _alarmManager.SetExact(AlarmType.RtcWakeup, date.Time, pendingIntent);
                 }
@@ -220,10 +220,10 @@ namespace NativeFeatures.Droid
 
         private void SetIntentExtras(Intent alarmIntent, AlarmNotificationItem notification)
         {
-            alarmIntent.PutExtra("title", _context.GetString(Resource.String.PickupDueNotificationTitle));
-            alarmIntent.PutExtra("message", notification.Message);
-            alarmIntent.PutExtra("notification_id", notification.UniqueId);
-            alarmIntent.PutExtra("event_date", notification.EventDate.ToString("yyyy-MM-dd HH:mm:ss"));
+            alarmIntent.PutExtra(Constants.EXTRA_TITLE, _context.GetString(Resource.String.PickupDueNotificationTitle));
+            alarmIntent.PutExtra(Constants.EXTRA_MESSAGE, notification.Message);
+            alarmIntent.PutExtra(Constants.EXTRA_NOTIFICATION_ID, notification.UniqueId);
+            alarmIntent.PutExtra(Constants.EXTRA_EVENT_DATE, notification.EventDate.ToString("yyyy-MM-dd HH:mm:ss"));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace NativeFeatures.Droid
                     return;
                 }
                 
-                if ((int) Build.VERSION.SdkInt >= ((int) BuildVersionCodes.O))
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     // From API 26 the hide is posted so it runs after pending work on the view's
                     // UI thread.

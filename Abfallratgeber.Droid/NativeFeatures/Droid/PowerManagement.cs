@@ -25,13 +25,13 @@ namespace NativeFeatures.Droid
         /// <summary>
         /// Below API 23 there is no battery optimisation, so it counts as already ignored.
         /// </summary>
-        public bool IsIgnoringBatteryOptimizations => (int) Build.VERSION.SdkInt < 23 || PwrMgr.IsIgnoringBatteryOptimizations(_context.PackageName);
+        public bool IsIgnoringBatteryOptimizations => Build.VERSION.SdkInt < BuildVersionCodes.M || PwrMgr.IsIgnoringBatteryOptimizations(_context.PackageName);
         
         public void OpenIgnoreBatteryOptimizationSettings()
         {
             // Returns early only on API levels below 23, where the exemption is already reported
             // as granted.
-            if ((int) Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 return;
             }

@@ -59,7 +59,7 @@ namespace NativeFeatures.Droid.Renderer
 				var layoutInflater = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
 
 				_containerView = layoutInflater.Inflate(Resource.Layout.calendar_view_layout, null);
-				var viewGroup = (ViewGroup)_containerView.FindViewById<LinearLayout>(Resource.Id.calendar_view);
+				var viewGroup = _containerView.FindViewById<LinearLayout>(Resource.Id.calendar_view);
 
 				var sheetView = CalendarSheetView.Create(viewGroup, layoutInflater);
 				sheetView.Init(sheetDescriptor, dayDescriptors, Element.FirstOfMonth, ClickHandler);
