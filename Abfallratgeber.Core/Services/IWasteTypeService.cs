@@ -23,7 +23,7 @@ namespace Abfallratgeber.Services
         List<SelectableWasteType> GetSelected(IList<WasteTypeGroup> groupList);
 
         /// <summary>
-        /// Flips the selection state of the given waste type within the passed groups.
+        /// Clears every other entry of the active waste type's category within the passed groups.
         /// </summary>
         void ToggleSelection(IList<WasteTypeGroup> groupList, SelectableWasteType activeWasteType);
 

@@ -59,7 +59,7 @@ namespace Abfallratgeber.Services
         {
             var existingRemindersTask = GetUserRemindersByUserAddressIdAsync(userAddressId);
             var userAddress = UserAddressRepository.GetById(userAddressId);
-            var selectedWasteType = WasteTypeService.GetSelectedWasteTypesByUserAddressId(userAddressId);
+            var selectedWasteTypes = WasteTypeService.GetSelectedWasteTypesByUserAddressId(userAddressId);
 
             var existingReminders = await existingRemindersTask;
             
@@ -67,7 +67,7 @@ namespace Abfallratgeber.Services
 
             foreach (var reminderItem in existingReminders)
             {
-                var wasteType = selectedWasteType.Where(wasteType => wasteType.Id == reminderItem.UserWasteTypeId).FirstOrDefault();
+                var wasteType = selectedWasteTypes.Where(selected => selected.Id == reminderItem.UserWasteTypeId).FirstOrDefault();
                 if (wasteType == null)
                 {
                     await DeleteReminderForUserAddressIdAndUserWasteTypeAsync(userAddressId, reminderItem.UserWasteTypeId);
@@ -140,7 +140,7 @@ namespace Abfallratgeber.Services
                     // The reminders are awaited inside the loop, but the same task is reused, so
                     // the repository is queried only once.
                     var reminders = await remindersTask;
-                    var reminderItem = reminders.FirstOrDefault(reminderItem => reminderItem.UserWasteTypeId == upcomingDate.UserWasteTypeId);
+                    var reminderItem = reminders.FirstOrDefault(reminder => reminder.UserWasteTypeId == upcomingDate.UserWasteTypeId);
                     if (needsToHaveReminder == false || (needsToHaveReminder && reminderItem != null))
                     {
                         displayList.Add(new CalendarUpcomingDisplay
@@ -193,8 +193,7 @@ namespace Abfallratgeber.Services
                 return null;
             }
 
-            var reminderItem = existingReminders.FirstOrDefault(reminderItem => reminderItem.UserWasteTypeId == userWasteTypeId);
-            return reminderItem;
+            return existingReminders.FirstOrDefault(reminderItem => reminderItem.UserWasteTypeId == userWasteTypeId);
         }
 
         public async Task Delete(string reminderId)

@@ -74,17 +74,17 @@ namespace Abfallratgeber.Services
             if (pickupCodes == null)
                 return null;
 
-            UserAddress newAdress = UserAddress.New;
-            newAdress.PostalCode = postalCode;
-            newAdress.Street = streetName;
-            newAdress.HouseNumber = houseNumber;
-            newAdress.Other_Area = pickupCodes.Other_Area;
-            newAdress.Lvp_Area = pickupCodes.Lvp_Area;
-            newAdress.Bt_Area = pickupCodes.Bt_Area;
+            UserAddress newAddress = UserAddress.New;
+            newAddress.PostalCode = postalCode;
+            newAddress.Street = streetName;
+            newAddress.HouseNumber = houseNumber;
+            newAddress.Other_Area = pickupCodes.Other_Area;
+            newAddress.Lvp_Area = pickupCodes.Lvp_Area;
+            newAddress.Bt_Area = pickupCodes.Bt_Area;
 
-            UserAddressRepository.AddRange(new List<UserAddress> { newAdress });
+            UserAddressRepository.AddRange(new List<UserAddress> { newAddress });
 
-            return newAdress;
+            return newAddress;
         }
 
         public async Task<UserAddress> UpdateAddressAsync(string existingAddressId)
@@ -144,10 +144,10 @@ namespace Abfallratgeber.Services
         /// </summary>
         private bool AnalyzeHouseNumber(string number, IList<HouseNumberRange> numberRange)
         {
-            var hnrange = ParseHouseNumber(number);
-            if (numberRange.FirstOrDefault(item => item.MinNumber == hnrange.MinNumber) != null)
+            var houseNumberRange = ParseHouseNumber(number);
+            if (numberRange.FirstOrDefault(item => item.MinNumber == houseNumberRange.MinNumber) != null)
                 return true;
-            if (numberRange.FirstOrDefault(item => item.MinNumber <= hnrange.MinNumber && item.MaxNumber >= hnrange.MaxNumber) != null)
+            if (numberRange.FirstOrDefault(item => item.MinNumber <= houseNumberRange.MinNumber && item.MaxNumber >= houseNumberRange.MaxNumber) != null)
                 return true;
             return false;
         }
@@ -183,9 +183,9 @@ namespace Abfallratgeber.Services
             parsedNumber = item.Split('/');
             if (parsedNumber != null && parsedNumber.Length == 2)
             {
-                var numberpart = -1;
-                int.TryParse(parsedNumber[0], out numberpart);
-                return new HouseNumberRange { MinNumber = numberpart, SubMinNumber = parsedNumber[1], MaxNumber = numberpart, SubMaxNumber = parsedNumber[1] };
+                var numberPart = -1;
+                int.TryParse(parsedNumber[0], out numberPart);
+                return new HouseNumberRange { MinNumber = numberPart, SubMinNumber = parsedNumber[1], MaxNumber = numberPart, SubMaxNumber = parsedNumber[1] };
             }
 
                 var number = -1;

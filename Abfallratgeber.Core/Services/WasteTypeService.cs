@@ -437,9 +437,7 @@ namespace Abfallratgeber.Services
             if (userSelectedList == null) return null;
 
             return this._wasteTypesTemplate.Where(wasteType => userSelectedList.Where(selectedItem =>
-                selectedItem.WasteTypeId == wasteType.Id).FirstOrDefault() != null).Select(wasteType =>
-                    wasteType
-            ).ToList();
+                selectedItem.WasteTypeId == wasteType.Id).FirstOrDefault() != null).ToList();
         }
 
         public bool GroupsContainSelectedWasteTypes(IList<WasteTypeGroup> groupList)

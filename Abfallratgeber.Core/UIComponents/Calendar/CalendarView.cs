@@ -11,11 +11,11 @@ namespace Abfallratgeber.UIComponents.Calendar
         {
             // Only iOS and Android get a height request; on any other platform the default is
             // kept.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // Minus one means no explicit height, leaving the size to the layout.
                 HeightRequest = -1; // fixes iOS Layout Render Bug
-            } else if (Device.RuntimePlatform == "Android")
+            } else if (Device.RuntimePlatform == Device.Android)
             {
                 HeightRequest = 450;
             }
@@ -92,10 +92,10 @@ namespace Abfallratgeber.UIComponents.Calendar
                 base.OnBindingContextChanged();
                 return;
             }
-            // Assumes the cell's View is a CalendarView; any other view makes v null and the next
+            // Assumes the cell's View is a CalendarView; any other view makes calendarView null and the next
             // line throws.
-            var v = View as CalendarView;
-            v.MonthTitle = dataItem.Title;
+            var calendarView = View as CalendarView;
+            calendarView.MonthTitle = dataItem.Title;
             base.OnBindingContextChanged();
         }
     }

@@ -129,8 +129,7 @@ namespace de.galmenex.services
                 }
 
                 // 4. Endbereinigung
-                string temp = EraseAllButOneZeros(processText);
-                return temp;
+                return EraseAllButOneZeros(processText);
             }
 
             private static string[] SplitRawText(string rawText)
@@ -252,12 +251,12 @@ namespace de.galmenex.services
                             else
                             {
                                 // Not A H K O Q U X after S Z
-                                var after8 = new[] { 'A', 'H', 'K', 'O', 'Q', 'U', 'X' };
-                                var before4 = new[] { 'S', 'Z' };
+                                var nextCharsFor4 = new[] { 'A', 'H', 'K', 'O', 'Q', 'U', 'X' };
+                                var previousCharsFor8 = new[] { 'S', 'Z' };
 
                                 // Inside a word, C codes as 4 only when it is followed by A, H, K,
                                 // O, Q, U or X and not preceded by S or Z.
-                                if (after8.Contains(nextChar) && !before4.Contains(previousChar))
+                                if (nextCharsFor4.Contains(nextChar) && !previousCharsFor8.Contains(previousChar))
                                 {
                                     currentCode = "4";
                                 }
