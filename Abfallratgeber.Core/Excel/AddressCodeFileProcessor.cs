@@ -25,7 +25,7 @@ namespace Abfallratgeber.Excel
             using var stream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read);
             using var reader = ExcelReaderFactory.CreateReader(stream);
             // Sheet index 1 is the second worksheet. Its first row is a header and is skipped.
-            var adressCodes = reader.AsDataSet()
+            var addressCodes = reader.AsDataSet()
                 .Tables[1]
                 .Rows
                 .Cast<System.Data.DataRow>()
@@ -36,7 +36,7 @@ namespace Abfallratgeber.Excel
             // Existing codes are deleted only once the file has been read, so a file that cannot
             // be read keeps them.
             await AddressCodeRepository.DeleteAllAsync();
-            await AddressCodeRepository.AddRangeAsync(adressCodes);
+            await AddressCodeRepository.AddRangeAsync(addressCodes);
         }
 
         private static AddressCode GetFromRawData(System.Data.DataRow row)
@@ -45,9 +45,9 @@ namespace Abfallratgeber.Excel
             var area = row.ItemArray[5]?.ToString();
             // The text before the first hyphen becomes the other area, so "A1-B" gives "A1". An
             // area made only of hyphens splits into no parts and gives an empty string.
-            var other = area?
+            var areaParts = area?
                    .Split(new []{"-"}, System.StringSplitOptions.RemoveEmptyEntries);
-            var otherArea = other != null && other.Any() ? other[0]: string.Empty;
+            var otherArea = areaParts != null && areaParts.Any() ? areaParts[0]: string.Empty;
             return new AddressCode()
             {
                 Street = row.ItemArray[0]?.ToString(),

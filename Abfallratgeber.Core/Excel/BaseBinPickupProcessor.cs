@@ -25,7 +25,7 @@ namespace Abfallratgeber.Excel
         protected abstract IList<BinPickupParsingMapping> GetColumnMapping();
 
         public abstract IList<BinSizeEnum> ProcessedBinSizes { get; }
-        public ExcelWasteTypeMapping ChristmastreeMapping => new ExcelWasteTypeMapping(WasteTypeEnum.ChristmasTree, BinSizeEnum.All, DayCodeEnum.Undefined); 
+        public ExcelWasteTypeMapping ChristmasTreeMapping => new ExcelWasteTypeMapping(WasteTypeEnum.ChristmasTree, BinSizeEnum.All, DayCodeEnum.Undefined); 
 
         public IBinPickupRepository BinPickupRepository { get; set; }
         public IGermanyHolidaysProvider GermanyHolidaysProvider { get;set; }
@@ -151,8 +151,7 @@ namespace Abfallratgeber.Excel
             // "B2".
             var perAreaItems = cellContent.Split(
                     new []{"/"},
-                    StringSplitOptions.RemoveEmptyEntries)
-                .ToArray();
+                    StringSplitOptions.RemoveEmptyEntries);
             
             if(!perAreaItems.Any())
                 return new List<BinPickup>();
@@ -167,9 +166,9 @@ namespace Abfallratgeber.Excel
                     {
                         Date = date,
                         AreaCode = string.Empty,
-                        WasteType = ChristmastreeMapping.WasteType,
-                        DayCode = this.ChristmastreeMapping.DayCode,
-                        BinSize = this.ChristmastreeMapping.BinSize
+                        WasteType = ChristmasTreeMapping.WasteType,
+                        DayCode = this.ChristmasTreeMapping.DayCode,
+                        BinSize = this.ChristmasTreeMapping.BinSize
                     }
                 };
             }

@@ -68,7 +68,7 @@ namespace Abfallratgeber.Excel
             {
                 try
                 {
-                    mappings.AddRange(GetPickupDates(i));
+                    mappings.AddRange(GetMapping(i));
                 }
                 catch (Exception) { }
             }
@@ -77,15 +77,15 @@ namespace Abfallratgeber.Excel
         }
 
         /// <summary>
-        /// Gets the pickup dates
+        /// Gets the column mappings of one table
         /// </summary>
         /// <param name="inputTableNumber">
         /// The input table-number / the excel table index for which it is required
         /// </param>
         /// <returns>
-        /// Returns the pickup dates
+        /// Returns the column mappings of that table
         /// </returns>
-        private IEnumerable<BinPickupParsingMapping> GetPickupDates(int inputTableNumber)
+        private IEnumerable<BinPickupParsingMapping> GetMapping(int inputTableNumber)
         {
             // Columns 2 to 9 each yield one mapping; columns 4 and 5 both map to bio, so one table
             // gives eight entries.
@@ -131,7 +131,7 @@ namespace Abfallratgeber.Excel
             // This helper is not called by the shown code; it would add column 9 a second time,
             // now mapped as Altbaeume instead of Gruen.
             var mappings = new List<BinPickupParsingMapping>();
-            mappings.AddRange(GetPickupDates(inputTableNumber));
+            mappings.AddRange(GetMapping(inputTableNumber));
             mappings.Add(new BinPickupParsingMapping(inputTableNumber, 9, this.ABMapping));
             return mappings;
         }

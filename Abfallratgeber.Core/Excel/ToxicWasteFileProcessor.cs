@@ -57,9 +57,7 @@ namespace Abfallratgeber.Excel
 
                 // A missing sheet is turned into an exception so the catch block can try the
                 // year-suffixed names.
-                var table = reader.AsDataSet().Tables[tableName] ?? throw new Exception($"No sheet named {tableName}");
-
-                return table;
+                return reader.AsDataSet().Tables[tableName] ?? throw new Exception($"No sheet named {tableName}");
             }
             catch (Exception)
             {

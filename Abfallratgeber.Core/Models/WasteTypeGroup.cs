@@ -26,8 +26,8 @@ namespace Abfallratgeber.Models
                 // A newly assigned list takes on the group's current open state; a null list is
                 // allowed.
                 if (_wasteTypes != null)
-                    foreach (var f in _wasteTypes)
-                        f.Visible = _expanded;
+                    foreach (var wasteType in _wasteTypes)
+                        wasteType.Visible = _expanded;
                 OnPropertyChanged("WasteTypes");
             }
         }
@@ -39,8 +39,8 @@ namespace Abfallratgeber.Models
             {
                 _expanded = value;
                 if (_wasteTypes != null)
-                    foreach (var f in _wasteTypes)
-                        f.Visible = value;
+                    foreach (var wasteType in _wasteTypes)
+                        wasteType.Visible = value;
 
                 OnPropertyChanged("Expanded");
                 // Also announces WasteTypes, because opening or closing changes every item's

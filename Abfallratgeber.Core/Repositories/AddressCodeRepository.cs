@@ -11,18 +11,18 @@ namespace Abfallratgeber.Repositories
     {
         public async Task<IEnumerable<AutocompleteDataModel>> GetPostalCodesAsync()
         {
-            var adressCodes = await TableAsync.OrderBy(item => item.PostalCode).ToListAsync();
+            var addressCodes = await TableAsync.OrderBy(item => item.PostalCode).ToListAsync();
             // Distinct keeps the first occurrence in order, so the sort applied by the query
             // carries through and each postal code appears once, ascending.
-            var postalCodes = adressCodes.Select(item => item.PostalCode).Distinct().Select(item => new AutocompleteDataModel { DisplayName = item });
+            var postalCodes = addressCodes.Select(item => item.PostalCode).Distinct().Select(item => new AutocompleteDataModel { DisplayName = item });
             return postalCodes;
         }
 
         public async Task<IEnumerable<AutocompleteDataModel>> GetStreetNamesByPostalCodeAsync(string postalCode)
         {
             // Filtering runs in SQLite but grouping runs in memory on the loaded rows.
-            var adressCodes = await TableAsync.Where(item => item.PostalCode == postalCode).ToListAsync();
-            var streets = adressCodes.Select(item => new AutocompleteDataModel { DisplayName = item.Street, Phonetic = item.StreetPhonetic });
+            var addressCodes = await TableAsync.Where(item => item.PostalCode == postalCode).ToListAsync();
+            var streets = addressCodes.Select(item => new AutocompleteDataModel { DisplayName = item.Street, Phonetic = item.StreetPhonetic });
             // Streets are deduplicated by display name only; where rows share a name but differ in
             // phonetic form, the first row read wins.
             var filteredStreets = streets.GroupBy(item => item.DisplayName).Select(group => group.First());
@@ -35,8 +35,8 @@ namespace Abfallratgeber.Repositories
         /// </summary>
         public IEnumerable<AutocompleteDataModel> GetStreetNamesByPostalCode(string postalCode)
         {
-            var adressCodes = Table.Where(item => item.PostalCode == postalCode).ToList();
-            var streets = adressCodes.Select(item => new AutocompleteDataModel { DisplayName = item.Street, Phonetic = item.StreetPhonetic });
+            var addressCodes = Table.Where(item => item.PostalCode == postalCode).ToList();
+            var streets = addressCodes.Select(item => new AutocompleteDataModel { DisplayName = item.Street, Phonetic = item.StreetPhonetic });
             var filteredStreets = streets.GroupBy(item => item.DisplayName).Select(group => group.First());
             return filteredStreets;
         }
@@ -49,8 +49,7 @@ namespace Abfallratgeber.Repositories
                 // row matches. A null argument throws here and is turned into a null result.
                 var trimmedPostalCode = postalCode.Trim();
                 var trimmedStreetName = streetName.Trim();
-                var result = Table.Where(item => item.PostalCode == trimmedPostalCode && item.Street == trimmedStreetName).ToList();
-                return result;
+                return Table.Where(item => item.PostalCode == trimmedPostalCode && item.Street == trimmedStreetName).ToList();
             }
             catch (Exception)
             {

@@ -103,8 +103,7 @@ namespace Abfallratgeber.Repositories
         /// </summary>
         public async Task<IList<TEntity>> GetAllAsync()
         {
-            var n = await TableAsync.ToListAsync();
-            return n;
+            return await TableAsync.ToListAsync();
         }
 
         /// <summary>

@@ -14,8 +14,7 @@ namespace Abfallratgeber.Repositories
         public HtmlData GetData(string fileName)
         {
             var upperCaseFileName = fileName.ToUpperInvariant();
-            var result = Table.Where(item => item.Name == upperCaseFileName).FirstOrDefault();
-            return result;
+            return Table.Where(item => item.Name == upperCaseFileName).FirstOrDefault();
         }
 
         /// <summary>

@@ -20,8 +20,8 @@ namespace Abfallratgeber.Repositories
 
             // Seeded from the current millisecond (0–999). Next(ids.Count) gives an index from 0
             // to Count-1; with 5 ids it returns 0 to 4.
-            var random = new Random(DateTime.Now.Millisecond).Next(ids.Count);
-            return await SqlConnectionAsync.GetAsync<WasteAbc>(ids[random]);
+            var randomIndex = new Random(DateTime.Now.Millisecond).Next(ids.Count);
+            return await SqlConnectionAsync.GetAsync<WasteAbc>(ids[randomIndex]);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Abfallratgeber.Excel.Extensions
             }
 
             var culture = CultureInfo.CreateSpecificCulture("de-DE");
-            var coordinates = value.Split(new[] { "/" }, StringSplitOptions.RemoveEmptyEntries).ToArray();
+            var coordinates = value.Split(new[] { "/" }, StringSplitOptions.RemoveEmptyEntries);
             // Anything other than exactly two non-empty parts yields (0, 0), as does a blank
             // value.
             if (coordinates.Length != 2)

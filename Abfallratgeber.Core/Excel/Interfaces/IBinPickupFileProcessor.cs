@@ -16,8 +16,8 @@ namespace Abfallratgeber.Excel.Interfaces
         IList<BinSizeEnum> ProcessedBinSizes { get; }
 
         /// <summary>
-        /// Gets the <see cref="ExcelWasteTypeMapping"/> to map the <see cref="WasteTypeEnum.Weihnachtsbaum"/>
+        /// Gets the <see cref="ExcelWasteTypeMapping"/> to map the <see cref="WasteTypeEnum.ChristmasTree"/>
         /// </summary>
-        ExcelWasteTypeMapping ChristmastreeMapping { get; }
+        ExcelWasteTypeMapping ChristmasTreeMapping { get; }
     }
 }
