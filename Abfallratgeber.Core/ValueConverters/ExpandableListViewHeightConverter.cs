@@ -26,8 +26,7 @@ namespace Abfallratgeber.ValueConverters
                     if (item is IExpandableGroup group)
                     {
                         // Example: 3 expanded items at an ExpandedRowHeight of 40 add 120.
-                        double height = group.ExpandedItemsCount * ExpandedRowHeight;
-                        baseHeight += height;
+                        baseHeight += group.ExpandedItemsCount * ExpandedRowHeight;
                     }
                 }
             }

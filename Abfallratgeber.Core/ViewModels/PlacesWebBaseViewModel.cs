@@ -21,7 +21,7 @@ namespace Abfallratgeber.ViewModels
         /// Set when a link was handed to the external browser, so the next Navigated event steps
         /// the web view back to the local page.
         /// </summary>
-        private bool _goBack_forWorkaround;
+        private bool _goBackAfterExternalLink;
 
         public PlacesWebBaseViewModel(IGpsService gpsService) : base(gpsService)
         {
@@ -40,16 +40,16 @@ namespace Abfallratgeber.ViewModels
 
         internal void CreateWebView(string htmlPage)
         {
-            var wbView = new WebView();
+            var webView = new WebView();
 
             try
             {
                 // The source is set before the handlers are attached, so the initial load never
                 // goes through the link interception below.
-                wbView.Source = GetSource(htmlPage);
+                webView.Source = GetSource(htmlPage);
 
-                wbView.Navigating += OnBrowserNavigating;
-                wbView.Navigated += OnBrowserNavigated;
+                webView.Navigating += OnBrowserNavigating;
+                webView.Navigated += OnBrowserNavigated;
             }
             catch (Exception)
             {
@@ -58,16 +58,16 @@ namespace Abfallratgeber.ViewModels
 
             // Assigned even if the source failed, so bindings always get a web view, possibly
             // empty.
-            WebView = wbView;
+            WebView = webView;
         }
 
         private void OnBrowserNavigated(object sender, WebNavigatedEventArgs e)
         {
             // Navigated can still fire for a link that was cancelled in Navigating; going back
             // once restores the page the user was reading.
-            if (_goBack_forWorkaround)
+            if (_goBackAfterExternalLink)
             {
-                _goBack_forWorkaround = false;
+                _goBackAfterExternalLink = false;
                 WebView.GoBack();
             }
         }
@@ -86,7 +86,7 @@ namespace Abfallratgeber.ViewModels
             // load inside the web view.
             if (e.Url.StartsWith("mailto:") || e.Url.StartsWith("tel:") || e.Url.StartsWith("http"))
             {
-                _goBack_forWorkaround = true;
+                _goBackAfterExternalLink = true;
 
                 // The platform opens it: on Android a view intent, so the system browser (or the
                 // mail or phone app) takes it.

@@ -92,17 +92,17 @@ namespace Abfallratgeber.ViewModels
         {
             var list = new List<OpeningHours>();
 
-            GetScheduleItem("Montag", yard.Open_MO, list);
-            GetScheduleItem("Dienstag", yard.Open_TU, list);
-            GetScheduleItem("Mittwoch", yard.Open_WE, list);
-            GetScheduleItem("Donnerstag", yard.Open_TH, list);
-            GetScheduleItem("Freitag", yard.Open_FR, list);
-            GetScheduleItem("Samstag", yard.Open_SA, list);
+            AddScheduleItem("Montag", yard.Open_MO, list);
+            AddScheduleItem("Dienstag", yard.Open_TU, list);
+            AddScheduleItem("Mittwoch", yard.Open_WE, list);
+            AddScheduleItem("Donnerstag", yard.Open_TH, list);
+            AddScheduleItem("Freitag", yard.Open_FR, list);
+            AddScheduleItem("Samstag", yard.Open_SA, list);
 
             return list;
         }
 
-        private static void GetScheduleItem(string heading, string openingText, List<OpeningHours> list)
+        private static void AddScheduleItem(string heading, string openingText, List<OpeningHours> list)
         {
             if (!string.IsNullOrEmpty(openingText))
             {

@@ -102,7 +102,7 @@ namespace Abfallratgeber.ViewModels
             }
 
 
-            // When Process() finished, call MainPage
+            // When ProcessAsync() finished, call MainPage
             await NavigationService.PushAsRootAsync(NavigationPage.MainPage);
         }
 

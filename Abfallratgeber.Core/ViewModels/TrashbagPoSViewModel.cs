@@ -81,20 +81,20 @@ namespace Abfallratgeber.ViewModels
         /// Monday to Friday only, unlike recycling yards, which also list Saturday; empty days are
         /// left out.
         /// </summary>
-        private List<OpeningHours> GetOpeningSchedule(Abfallratgeber.Models.TrashbagPoS poS)
+        private List<OpeningHours> GetOpeningSchedule(Abfallratgeber.Models.TrashbagPoS pointOfSale)
         {
             var list = new List<OpeningHours>();
 
-            GetScheduleItem("Montag", poS.Open_MO, list);
-            GetScheduleItem("Dienstag", poS.Open_TU, list);
-            GetScheduleItem("Mittwoch", poS.Open_WE, list);
-            GetScheduleItem("Donnerstag", poS.Open_TH, list);
-            GetScheduleItem("Freitag", poS.Open_FR, list);
+            AddScheduleItem("Montag", pointOfSale.Open_MO, list);
+            AddScheduleItem("Dienstag", pointOfSale.Open_TU, list);
+            AddScheduleItem("Mittwoch", pointOfSale.Open_WE, list);
+            AddScheduleItem("Donnerstag", pointOfSale.Open_TH, list);
+            AddScheduleItem("Freitag", pointOfSale.Open_FR, list);
 
             return list;
         }
 
-        private static void GetScheduleItem(string heading, string openingText, List<OpeningHours> list)
+        private static void AddScheduleItem(string heading, string openingText, List<OpeningHours> list)
         {
             if (!string.IsNullOrEmpty(openingText))
             {

@@ -24,12 +24,12 @@ namespace Abfallratgeber.ViewModels
         /// Set when a link goes to the system browser, so the following Navigated event steps back
         /// to the page.
         /// </summary>
-        private bool _goBack_forWorkaround;
+        private bool _goBackAfterExternalLink;
         /// <summary>
         /// Marks the help page, which is itself a remote https URL, so its own first load is not
         /// sent out to the browser.
         /// </summary>
-        private bool _internal_webview;
+        private bool _loadingHelpPage;
 
 		public WebViewPageViewModel() : base()
 		{
@@ -43,17 +43,17 @@ namespace Abfallratgeber.ViewModels
 
         internal void CreateWebView(NavigationPage navigationPage)
         {
-            var wbView = new WebView();
+            var webView = new WebView();
 
             try
             {
                 // Title and source are set before the handlers are attached, so the initial load
                 // does not go through Navigating.
                 PageTitle = GetTitle(navigationPage);
-                wbView.Source = GetSource(navigationPage);
+                webView.Source = GetSource(navigationPage);
 
-                wbView.Navigating += OnBrowserNavigating;
-                wbView.Navigated += OnBrowserNavigated;
+                webView.Navigating += OnBrowserNavigating;
+                webView.Navigated += OnBrowserNavigated;
             }
             catch (Exception)
             {
@@ -62,14 +62,14 @@ namespace Abfallratgeber.ViewModels
 
             // Assigned even when setting the source fails, so the view always has a web view to
             // bind.
-            WebView = wbView;
+            WebView = webView;
         }
 
         private void OnBrowserNavigated(object sender, WebNavigatedEventArgs e)
         {
-            if (_goBack_forWorkaround)
+            if (_goBackAfterExternalLink)
             {
-                _goBack_forWorkaround = false;
+                _goBackAfterExternalLink = false;
                 WebView.GoBack();
             }
         }
@@ -82,13 +82,13 @@ namespace Abfallratgeber.ViewModels
             {
                 // The first http navigation after the help source is set is let through and the
                 // flag cleared; later links open externally.
-                if (_internal_webview)
+                if (_loadingHelpPage)
                 {
-                    _internal_webview = false;
+                    _loadingHelpPage = false;
                     return;
                 }
 
-                _goBack_forWorkaround = true;
+                _goBackAfterExternalLink = true;
 
                 Device.OpenUri(new Uri(e.Url));
 
@@ -170,7 +170,7 @@ namespace Abfallratgeber.ViewModels
 
                     // Must be set here, before the source loads, for the first Navigating event to
                     // see it.
-                    _internal_webview = true;
+                    _loadingHelpPage = true;
                     source = "https://waste-guide.example/files/app-hilfe.html";
                     break;
             }

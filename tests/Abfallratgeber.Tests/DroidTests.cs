@@ -111,7 +111,7 @@ namespace Abfallratgeber.Tests
             Assert.Contains((233000, 24L * 60 * 60 * 1000), alarms);
             Assert.Contains((72539205 + pending.ID, 0L), alarms);
             Assert.Contains((4711, 0L), alarms);
-            Assert.Equal(new[] { "SplashPage", "OverviewPage" }, FormsHost.Shown.Skip(shown).Select(s => s.Split(' ')[0]).Where(s => s != "MenuMasterPage"));
+            Assert.Equal(new[] { "SplashPage", "OverviewPage" }, FormsHost.Shown.Skip(shown).Select(s => s.Split(' ')[0]).Where(s => s != "MainMenuMasterPage"));
             Assert.Equal(new[] { "android.permission.READ_EXTERNAL_STORAGE", "android.permission.ACCESS_COARSE_LOCATION" }, StandIn.PermissionRequests.Select(p => p[0]));
         }
 

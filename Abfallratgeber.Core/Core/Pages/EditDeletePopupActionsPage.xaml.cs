@@ -15,7 +15,7 @@ namespace Abfallratgeber.Core.Pages
         public Action EditAction;
         public Action DeleteAction;
 
-        public EditDeletePopupActionsPage(double x = 0.0, double y = 0.0, bool showdelete = true)
+        public EditDeletePopupActionsPage(double x = 0.0, double y = 0.0, bool showDelete = true)
         {
             _x = x;
             _y = y;
@@ -23,7 +23,7 @@ namespace Abfallratgeber.Core.Pages
             InitializeComponent();
 
             // Must follow InitializeComponent, which creates DeleteButton.
-            this.DeleteButton.IsVisible = showdelete;
+            this.DeleteButton.IsVisible = showDelete;
         }
 
         private async void EditButton_OnClicked(object sender, EventArgs e)

@@ -46,8 +46,7 @@ namespace Abfallratgeber.Core.Pages.Base
 		{
 			if (Command != null)
 			{
-				var parameter = CommandParameter;
-				Command.Execute(parameter);
+				Command.Execute(CommandParameter);
 			}
 		}
 

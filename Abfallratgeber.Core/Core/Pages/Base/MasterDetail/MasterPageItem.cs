@@ -66,8 +66,7 @@ namespace Abfallratgeber.Core.Pages.Base.MasterDetail
 		{
 			get
 			{
-				var children = Children;
-				return children?.Count(x => x.Visible) ?? 0;
+				return Children?.Count(x => x.Visible) ?? 0;
 			}
 		}
 
