@@ -92,8 +92,8 @@ namespace Abfallratgeber.UIComponents.Calendar
                 base.OnBindingContextChanged();
                 return;
             }
-            // Assumes the cell's View is a CalendarView; any other view makes calendarView null and the next
-            // line throws.
+            // Assumes the cell's View is a CalendarView; any other view makes calendarView null and
+            // the next line throws.
             var calendarView = View as CalendarView;
             calendarView.MonthTitle = dataItem.Title;
             base.OnBindingContextChanged();
